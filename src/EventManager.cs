@@ -19,6 +19,8 @@ public class EventManager : Singleton<EventManager>
     public enum Events
     {
         MainPlayerChanged,
+        SongStateChangedToMainPlayer,
+        SongStateChangedBySlavePlayer,
         CrossfaderGodHandTriggered,
         MainPartStarted,
         OtherPartStarted,

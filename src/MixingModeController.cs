@@ -804,7 +804,7 @@ public class MixingModeController : Singleton<MixingModeController> {
 		// Converts the player delay in seconds into samples in proportion to the record; e.g. a
 		// 0.1 s delay on a 10 s record of 441000 samples gives 4410.
 		return Mathf.RoundToInt(Singleton<RecordBank>.Instance.GetRecordSampleLength() *
-		                        (MusicController.playerDelaySeconds / Singleton<RecordBank>.Instance.GetRecordLength()));
+		                        ((float)MusicController.playerDelaySeconds / Singleton<RecordBank>.Instance.GetRecordLength()));
 	}
 
 	public Constants.LeftRight? GetSideOfTheNextMarker() {

@@ -20,6 +20,8 @@ public class SceneLoader : Singleton<SceneLoader>
         StartCoroutine(LoadSceneWait(sceneId, PreviousLoadingWaitTime));
     }
 
+    public void LoadScene(Constants.Scenes scene) => LoadScene((int) scene);
+
     private IEnumerator LoadSceneWait(int sceneId, float waitTime)
     {
         //having to wait a bit for the last frame to render otherwise the sceneId will still be for the menu

@@ -44,7 +44,7 @@ public class StoreItem : MonoBehaviour
     /// InStore unchanged. Record and Freebie entries must be StoreItemRecordScriptableObject, or
     /// the casts below throw.
     /// </summary>
-    public void SetupStoreItem(StoreItemScriptableObject storeItemData, bool inStore)
+    public void SetupStoreItem(StoreItemScriptableObject storeItemData, bool inStore = true)
     {
         _storeItemData = storeItemData;
         

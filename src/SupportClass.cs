@@ -5,7 +5,7 @@ using Random = System.Random;
 
 public static class SupportClass
 {
-    public static string GetTimeMinutesSecondsAsString(TimeSpan timeSpan)
+    public static string GetTimeMinutesSecondsAsString(this TimeSpan timeSpan)
     {
         // Hours are dropped. For example, 1h 2m 5s formats as "2:05".
         return $"{timeSpan.Minutes:#0}:{timeSpan.Seconds:00}";

@@ -143,7 +143,7 @@ public class TutorialController : Singleton<TutorialController>
         Destroy(gameObject);
     }
     
-    public void ShowMap(float mapPosition)
+    public void ShowMap(float mapPosition = 0)
     {
         mapParent.SetActive(true);
 
