@@ -9,7 +9,6 @@ namespace UnityEngine
     public static class RemoteSettings
     {
         private static readonly Dictionary<string, string> s_values = new Dictionary<string, string>();
-        private static bool s_updatePending;
 
         public static event Action Updated;
 
@@ -21,11 +20,6 @@ namespace UnityEngine
 
         public static void ForceUpdate()
         {
-            if (s_updatePending)
-            {
-                return;
-            }
-            s_updatePending = true;
             EngineHost.StartRoutine(RaiseUpdated());
         }
 
@@ -43,7 +37,6 @@ namespace UnityEngine
         private static IEnumerator RaiseUpdated()
         {
             yield return null;
-            s_updatePending = false;
             var updated = Updated;
             if (updated != null)
             {
