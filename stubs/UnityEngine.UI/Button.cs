@@ -1,0 +1,29 @@
+// Stand-in for Unity UI's Button (UnityEngine.UI): onClick listeners, interactable flag and its image.
+using UnityEngine.Events;
+
+namespace UnityEngine.UI
+{
+    public class Button : MonoBehaviour
+    {
+        [SerializeField] private bool _interactable = true;
+        [SerializeField] private Image _image;
+        private readonly UnityEvent _onClick = new UnityEvent();
+
+        public UnityEvent onClick
+        {
+            get { return _onClick; }
+        }
+
+        public bool interactable
+        {
+            get { return _interactable; }
+            set { _interactable = value; }
+        }
+
+        public Image image
+        {
+            get { return _image; }
+            set { _image = value; }
+        }
+    }
+}
