@@ -1,36 +1,36 @@
-// Stand-in for UI Extensions' menu system (UnityEngine.UI.Extensions): Menu<T> knows its open instance and opens and closes through the MenuManager.
-namespace UnityEngine.UI.Extensions
+// Stand-in for UI Extensions' menu system: Menu<T> knows its open instance and opens and closes through the MenuManager.
+// In the global namespace: callers name it with no using for it (GigUiHandler imports only UnityEngine and UnityEngine.UI).
+using UnityEngine.UI.Extensions;
+
+public abstract class Menu<T> : Menu where T : Menu<T>
 {
-    public abstract class Menu<T> : Menu where T : Menu<T>
+    public static T Instance { get; private set; }
+
+    protected virtual void Awake()
     {
-        public static T Instance { get; private set; }
+        Instance = (T)this;
+    }
 
-        protected virtual void Awake()
+    protected virtual void OnDestroy()
+    {
+        if (ReferenceEquals(Instance, this))
         {
-            Instance = (T)this;
+            Instance = null;
         }
+    }
 
-        protected virtual void OnDestroy()
-        {
-            if (ReferenceEquals(Instance, this))
-            {
-                Instance = null;
-            }
-        }
+    protected static void Open()
+    {
+        Instance = MenuManager.Instance.OpenMenu<T>();
+    }
 
-        protected static void Open()
-        {
-            Instance = MenuManager.Instance.OpenMenu<T>();
-        }
+    protected static void Close()
+    {
+        MenuManager.Instance.CloseMenu(Instance);
+    }
 
-        protected static void Close()
-        {
-            MenuManager.Instance.CloseMenu(Instance);
-        }
-
-        public override void OnBackPressed()
-        {
-            Close();
-        }
+    public override void OnBackPressed()
+    {
+        Close();
     }
 }

@@ -1,16 +1,14 @@
-// Stand-in for UI Extensions' menu system (UnityEngine.UI.Extensions): SimpleMenu<T> opens and closes with no arguments.
-namespace UnityEngine.UI.Extensions
+// Stand-in for UI Extensions' menu system: SimpleMenu<T> opens and closes with no arguments.
+// In the global namespace, like Menu<T>.
+public abstract class SimpleMenu<T> : Menu<T> where T : SimpleMenu<T>
 {
-    public abstract class SimpleMenu<T> : Menu<T> where T : SimpleMenu<T>
+    public static void Show()
     {
-        public static void Show()
-        {
-            Open();
-        }
+        Open();
+    }
 
-        public static void Hide()
-        {
-            Close();
-        }
+    public static void Hide()
+    {
+        Close();
     }
 }
