@@ -1,4 +1,5 @@
 // Stand-in for UnityEngine.Events: UnityAction delegates and UnityEvent listener lists (an inspector's listeners are added by the scene builder).
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
@@ -7,9 +8,11 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
+    // The listeners are serialized like an inspector's, so Instantiate copies them pointed at the copies.
+    [Serializable]
     public class UnityEvent
     {
-        private readonly List<UnityAction> m_listeners = new List<UnityAction>();
+        [SerializeField] private List<UnityAction> m_listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { m_listeners.Add(call); }
         public void RemoveListener(UnityAction call) { m_listeners.Remove(call); }
@@ -21,9 +24,10 @@ namespace UnityEngine.Events
         }
     }
 
+    [Serializable]
     public class UnityEvent<T0>
     {
-        private readonly List<UnityAction<T0>> m_listeners = new List<UnityAction<T0>>();
+        [SerializeField] private List<UnityAction<T0>> m_listeners = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) { m_listeners.Add(call); }
         public void RemoveListener(UnityAction<T0> call) { m_listeners.Remove(call); }

@@ -56,9 +56,13 @@ namespace UnityEngine.UI.Extensions
             }
             else
             {
-                menuObject = new GameObject(typeof(T).Name);
-                menuObject.transform.SetParent(transform, false);
-                menuObject.AddComponent<T>();
+                menuObject = EngineHost.BuildFilled(() =>
+                {
+                    var made = new GameObject(typeof(T).Name);
+                    made.transform.SetParent(transform, false);
+                    made.AddComponent<T>();
+                    return made;
+                });
             }
 
             return (T)Push(menuObject);

@@ -6,8 +6,7 @@ namespace UnityEngine.UI
     public class Button : MonoBehaviour
     {
         [SerializeField] private bool _interactable = true;
-        [SerializeField] private Image _image;
-        private readonly UnityEvent _onClick = new UnityEvent();
+        [SerializeField] private UnityEvent _onClick = new UnityEvent();
 
         public UnityEvent onClick
         {
@@ -22,8 +21,7 @@ namespace UnityEngine.UI
 
         public Image image
         {
-            get { return _image; }
-            set { _image = value; }
+            get { return GetComponent<Image>(); }
         }
     }
 }

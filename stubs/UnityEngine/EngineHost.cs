@@ -513,13 +513,10 @@ namespace UnityEngine
             s_destroyQueue.RemoveAll(p => p.Key.m_destroyed);
             ActiveSceneIndex = index;
             SceneLoadTime = Time.time;
-            Deferred<object>(() =>
+            BuildFilled<object>(() =>
             {
                 if (SceneBuilders.TryGetValue(index, out Action builder)) builder();
                 return null;
-            }, pending =>
-            {
-                for (int i = 0; i < pending.Count; i++) Fill(pending[i], new List<Component>());
             });
             SceneManager.RaiseLoaded(index);
             if (op != null)
@@ -610,6 +607,15 @@ namespace UnityEngine
                 }
                 if (value != null) f.SetValue(target, value);
             }
+        }
+
+        // Makes objects as a builder does: their unset serialized fields filled, woken afterwards.
+        public static T BuildFilled<T>(Func<T> work)
+        {
+            return Deferred(work, pending =>
+            {
+                for (int i = 0; i < pending.Count; i++) Fill(pending[i], new List<Component>());
+            });
         }
 
         // ---- Instantiate ----
