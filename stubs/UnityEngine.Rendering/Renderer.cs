@@ -7,6 +7,8 @@ namespace UnityEngine
         [SerializeField] private Material m_material;
         private bool _ownMaterial;
 
+        public bool enabled { get; set; } = true;
+
         // As in Unity, reading gives this renderer its own copy of the material it was given.
         public Material material
         {
