@@ -117,7 +117,15 @@ namespace UnityEngine
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
         public float maxAngularVelocity { get; set; } = 7f;
+
+        // VelocityChange: the torque, turned into this body's frame, is added to the angular velocity at once.
+        public void AddRelativeTorque(Vector3 torque, ForceMode mode)
+        {
+            angularVelocity += transform.rotation * torque;
+        }
     }
+
+    public enum ForceMode { Force, Impulse, VelocityChange, Acceleration }
 
     public struct Bounds
     {
