@@ -17,7 +17,7 @@ namespace Host
         {
             EngineHost.Reset();
             Directory.CreateDirectory(saveDir);
-            Application.persistentDataPath = Path.GetFullPath(saveDir);
+            Application.persistentDataPath = System.IO.Path.GetFullPath(saveDir);
             foreach (var pair in remote) RemoteSettings.SetValue(pair.Key, pair.Value);
             Scenes.Register();
             SceneManager.LoadScene(0);
