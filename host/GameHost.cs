@@ -183,12 +183,15 @@ namespace Host
 
         private static string ScreenText(Component c)
         {
+            if (c is UnityEngine.UI.Text text) return text.text;
+            if (c is TMPro.TMP_Text tmp) return tmp.text;
             return null;
         }
 
         private static string ScreenButton(Component c)
         {
-            return null;
+            if (!(c is UnityEngine.UI.Button b)) return null;
+            return b.interactable ? "" : " (off)";
         }
     }
 }

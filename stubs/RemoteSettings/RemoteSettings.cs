@@ -18,6 +18,13 @@ namespace UnityEngine
             s_values[key] = value;
         }
 
+        // A fresh player has no values and no listeners (EngineHost.Reset).
+        internal static void Clear()
+        {
+            s_values.Clear();
+            Updated = null;
+        }
+
         public static void ForceUpdate()
         {
             EngineHost.StartRoutine(RaiseUpdated());

@@ -56,6 +56,7 @@ namespace UnityEngine
             Time.time = Time.unscaledTime = 0f;
             Time.frameCount = 0;
             Time.timeScale = 1f;
+            RemoteSettings.Clear();
             Input.Held.Clear();
             Input.Down.Clear();
             Input.Up.Clear();
