@@ -45,7 +45,7 @@ namespace Host
             Root<StartingItems>(true);
             Root<UpgradeHandler>(true);
             Root<RecordBagSetup>(true);
-            Root<GigSetupHandler>(true);
+            EngineHost.KeepEmpty(Root<GigSetupHandler>(true), "_gigSetupToLoad");
             Root<TutorialChecker>(true);
             Root<RemoteSettingsHandler>(true);
             Root<GraphicSettingsHandler>(true);

@@ -25,6 +25,7 @@ namespace UnityEngine
         private static readonly HashSet<(Collider, Collider)> s_touching = new HashSet<(Collider, Collider)>();
         private static readonly LoopContext s_context = new LoopContext();
         private static List<Component> s_pending;
+        private static readonly HashSet<(object, string)> s_keepEmpty = new HashSet<(object, string)>();
 
         public static readonly Dictionary<int, Action> SceneBuilders = new Dictionary<int, Action>();
         public static readonly List<Exception> Exceptions = new List<Exception>();
@@ -566,6 +567,12 @@ namespace UnityEngine
             return o;
         }
 
+        private static bool IsSerializableClass(Type t)
+        {
+            return t.IsClass && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(t)
+                   && !typeof(Delegate).IsAssignableFrom(t) && !(t.Namespace ?? "").StartsWith("System") && t.Namespace != "UnityEngine.Events";
+        }
+
         // Fills the serialized slots of a scene object that the builder left empty, as a scene with every slot assigned has them.
         private static void Fill(object target, List<Component> chain)
         {
@@ -574,7 +581,17 @@ namespace UnityEngine
             foreach (FieldInfo f in SerializedFields(target.GetType()))
             {
                 Type t = f.FieldType;
-                if (f.GetValue(target) != null) continue;
+                if (s_keepEmpty.Contains((target, f.Name))) continue;
+                object current = f.GetValue(target);
+                if (current != null)
+                {
+                    // Serialized plain values are never null in a scene: their own lists and strings are there too.
+                    if (chain.Count < 8 && IsSerializableClass(current.GetType())) Fill(current, chain);
+                    else if (chain.Count < 8 && current is IList items && !(current is string))
+                        foreach (object item in items)
+                            if (item != null && IsSerializableClass(item.GetType())) Fill(item, chain);
+                    continue;
+                }
                 object value = null;
                 if (t == typeof(string)) value = "";
                 else if (t.IsArray) value = Array.CreateInstance(t.GetElementType(), 0);
@@ -601,7 +618,7 @@ namespace UnityEngine
                 else if (typeof(ScriptableObject).IsAssignableFrom(t) && !t.IsAbstract) value = ScriptableObject.CreateInstance(t);
                 else if (typeof(Object).IsAssignableFrom(t) && !typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && t != typeof(GameObject))
                     value = Blank(t, f.Name);
-                else if (t.IsClass && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(t))
+                else if (IsSerializableClass(t))
                 {
                     value = Blank(t, f.Name);
                     if (chain.Count < 8) Fill(value, chain);
@@ -610,12 +627,19 @@ namespace UnityEngine
             }
         }
 
+        // A slot the scene leaves empty on purpose (the code reads null as "none"): not filled.
+        public static void KeepEmpty(object target, string field)
+        {
+            s_keepEmpty.Add((target, field));
+        }
+
         // Makes objects as a builder does: their unset serialized fields filled, woken afterwards.
         public static T BuildFilled<T>(Func<T> work)
         {
             return Deferred(work, pending =>
             {
                 for (int i = 0; i < pending.Count; i++) Fill(pending[i], new List<Component>());
+                s_keepEmpty.Clear();
             });
         }
 
