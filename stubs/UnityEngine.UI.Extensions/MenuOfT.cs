@@ -1,36 +1,37 @@
 // Stand-in for UI Extensions' menu system: Menu<T> knows its open instance and opens and closes through the MenuManager.
-// In the global namespace: callers name it with no using for it (GigUiHandler imports only UnityEngine and UnityEngine.UI).
-using UnityEngine.UI.Extensions;
 
-public abstract class Menu<T> : Menu where T : Menu<T>
+namespace UnityEngine.UI.Extensions
 {
-    public static T Instance { get; private set; }
-
-    protected virtual void Awake()
+    public abstract class Menu<T> : Menu where T : Menu<T>
     {
-        Instance = (T)this;
-    }
+        public static T Instance { get; private set; }
 
-    protected virtual void OnDestroy()
-    {
-        if (ReferenceEquals(Instance, this))
+        protected virtual void Awake()
         {
-            Instance = null;
+            Instance = (T)this;
         }
-    }
 
-    protected static void Open()
-    {
-        Instance = MenuManager.Instance.OpenMenu<T>();
-    }
+        protected virtual void OnDestroy()
+        {
+            if (ReferenceEquals(Instance, this))
+            {
+                Instance = null;
+            }
+        }
 
-    protected static void Close()
-    {
-        MenuManager.Instance.CloseMenu(Instance);
-    }
+        protected static void Open()
+        {
+            Instance = MenuManager.Instance.OpenMenu<T>();
+        }
 
-    public override void OnBackPressed()
-    {
-        Close();
+        protected static void Close()
+        {
+            MenuManager.Instance.CloseMenu(Instance);
+        }
+
+        public override void OnBackPressed()
+        {
+            Close();
+        }
     }
 }

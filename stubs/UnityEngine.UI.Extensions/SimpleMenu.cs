@@ -1,14 +1,17 @@
 // Stand-in for UI Extensions' menu system: SimpleMenu<T> opens and closes with no arguments.
-// In the global namespace, like Menu<T>.
-public abstract class SimpleMenu<T> : Menu<T> where T : SimpleMenu<T>
-{
-    public static void Show()
-    {
-        Open();
-    }
 
-    public static void Hide()
+namespace UnityEngine.UI.Extensions
+{
+    public abstract class SimpleMenu<T> : Menu<T> where T : SimpleMenu<T>
     {
-        Close();
+        public static void Show()
+        {
+            Open();
+        }
+
+        public static void Hide()
+        {
+            Close();
+        }
     }
 }
