@@ -1,5 +1,6 @@
 // Stand-in for Firebase Auth (Firebase.Auth): anonymous sign-in always succeeds with a made-up user.
 using System;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 
 namespace Firebase.Auth
@@ -7,6 +8,9 @@ namespace Firebase.Auth
     public class FirebaseAuth
     {
         private static FirebaseAuth s_defaultInstance;
+
+        /// <summary>Every token handed out, with the id of its user; the game server stand-in checks requests here.</summary>
+        internal static readonly Dictionary<string, string> IssuedTokens = new Dictionary<string, string>();
 
         public static FirebaseAuth DefaultInstance
         {
@@ -34,6 +38,7 @@ namespace Firebase.Auth
 
     public class FirebaseUser
     {
+        private readonly string m_id = Guid.NewGuid().ToString("N");
         private string m_token;
 
         public Task<string> TokenAsync(bool forceRefresh)
@@ -41,6 +46,7 @@ namespace Firebase.Auth
             if (forceRefresh || m_token == null)
             {
                 m_token = Guid.NewGuid().ToString("N");
+                FirebaseAuth.IssuedTokens[m_token] = m_id;
             }
             return Task.FromResult(m_token);
         }
