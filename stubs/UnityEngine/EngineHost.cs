@@ -58,6 +58,7 @@ namespace UnityEngine
             Time.frameCount = 0;
             Time.timeScale = 1f;
             RemoteSettings.Clear();
+            WWW.Server = null;
             Input.Held.Clear();
             Input.Down.Clear();
             Input.Up.Clear();
