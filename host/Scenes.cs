@@ -7,7 +7,7 @@ using UnityEngine.UI.Extensions;
 
 namespace Host
 {
-    public static class Scenes
+    public static partial class Scenes
     {
         public static void Register()
         {
@@ -72,6 +72,10 @@ namespace Host
             GameData.Apply(map);
             menus.StartMenu = EngineHost.MakePrefab(map.gameObject);
             MenuPrefab<NameChangeMenu>(menus, true);
+            BuildClubs(menus);
+            BuildStore(menus);
+            BuildHome(menus);
+            BuildSettings(menus);
         }
 
         // A menu's prefab for the menu manager; a popup leaves the menus under it shown.

@@ -1,0 +1,11 @@
+using UnityEngine.UI.Extensions;
+
+namespace Host
+{
+    public static partial class Scenes
+    {
+        private static void BuildClubs(MenuManager menus)
+        {
+        }
+    }
+}
