@@ -16,6 +16,7 @@ namespace Host
         public GameHost(string saveDir, IDictionary<string, string> remote)
         {
             EngineHost.Reset();
+            GameData.Reset();
             Directory.CreateDirectory(saveDir);
             Application.persistentDataPath = System.IO.Path.GetFullPath(saveDir);
             foreach (var pair in remote) RemoteSettings.SetValue(pair.Key, pair.Value);
