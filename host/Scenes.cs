@@ -12,6 +12,7 @@ namespace Host
         public static void Register()
         {
             SceneManager.RegisterBuilder(0, BuildHub);
+            for (int i = 1; i <= 3; i++) SceneManager.RegisterBuilder(i, BuildGig);
         }
 
         // A root object carrying one component; managers that outlive a scene load are persistent.
