@@ -69,14 +69,28 @@ namespace Host
             var map = new GameObject("MapMenu").AddComponent<MapMenu>();
             var clubs = new List<UiClubHandler>();
             for (int i = 1; i <= 3; i++) clubs.Add(Child<UiClubHandler>(map, "Club" + i));
-            map.Set("_clubHandlers", clubs).Set("_adOfferChancePercentage", 50);
+            map.Set("_clubHandlers", clubs).Set("_adOfferChancePercentage", 100);
+            AdCarScript car = AdOffer(map, "AdCar", Constants.AdPlacementTypes.Cash);
+            AdCarScript drone = AdOffer(map, "AdDrone", Constants.AdPlacementTypes.Gems);
+            map._adCar = car.gameObject;
+            map._adDrone = drone.gameObject;
+            map._adDroneAnimator = drone.GetComponent<Animator>();
             GameData.Apply(map);
             menus.StartMenu = EngineHost.MakePrefab(map.gameObject);
             MenuPrefab<NameChangeMenu>(menus, true);
+            MenuPrefab<AdDialogMenu>(menus, true);
             BuildClubs(menus);
             BuildStore(menus);
             BuildHome(menus);
             BuildSettings(menus);
+        }
+
+        // The car or the drone on the map: a button showing its reward, with its animator.
+        private static AdCarScript AdOffer(Component map, string name, Constants.AdPlacementTypes placement)
+        {
+            var offer = Child<AdCarScript>(map, name).Set("adPlacementType", placement);
+            offer.gameObject.AddComponent<Animator>();
+            return offer;
         }
 
         // A menu's prefab for the menu manager; a popup leaves the menus under it shown.
