@@ -59,6 +59,7 @@ namespace UnityEngine
             Time.timeScale = 1f;
             RemoteSettings.Clear();
             WWW.Server = null;
+            Billing.BillingService.PayForTests = false;
             Input.Held.Clear();
             Input.Down.Clear();
             Input.Up.Clear();
