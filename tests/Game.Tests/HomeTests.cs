@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI.Extensions;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -31,6 +32,15 @@ public class HomeTests
             game.Run("HomeMenu.SortingButtonClicked", "wait 0.1");
             Assert.Contains("_sortingButtonText: By Rarity", game.Screen());
             Assert.Equal(new[] { 1, 2, 10, 9, 11 }, Collection());
+
+            // The bag button turns to the record bag page; back turns to the home page before it leaves home.
+            game.Run("HomeMenu.RecordBagButtonClicked");
+            Assert.Equal(0, Object.FindObjectOfType<ScrollSnap>().CurrentPage());
+            game.Run("Input.Press Escape", "wait 0.1");
+            Assert.Equal(1, Object.FindObjectOfType<ScrollSnap>().CurrentPage());
+            Assert.NotNull(HomeMenu.Instance);
+            game.Run("Input.Press Escape", "wait 0.1");
+            Assert.Null(HomeMenu.Instance);
         }
     }
 
@@ -86,7 +96,8 @@ public class HomeTests
             Assert.Contains("_impactAmountText: 6\n", screen);
             Assert.Contains("_impactUpAmountText: +1", screen);
             Assert.Contains("_rarityText: COMMON CLUB RECORD", screen);
-            Assert.Contains("[button] MenuManager/InfoMenu(Clone)/_upgradeButton\n", screen);
+            Assert.Contains("[button] MenuManager/InfoMenu(Clone)/_upgradeButton", screen);
+            Assert.DoesNotContain("_upgradeButton (off)", screen);
 
             game.Run("InfoMenu.OnUpgradeButtonPressed", "wait 0.1");
             screen = game.Screen();
