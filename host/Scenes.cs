@@ -14,6 +14,7 @@ namespace Host
             SceneManager.RegisterBuilder(0, BuildHub);
             for (int i = 1; i <= 3; i++) SceneManager.RegisterBuilder(i, BuildGig);
             SceneManager.RegisterBuilder(4, BuildCalibration);
+            SceneManager.RegisterBuilder(5, BuildTutorial);
         }
 
         // A root object carrying one component; managers that outlive a scene load are persistent.
