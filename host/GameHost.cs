@@ -17,6 +17,7 @@ namespace Host
         {
             EngineHost.Reset();
             GameServer.LeaderboardServer.Install();
+            GameData.Reset();
             Directory.CreateDirectory(saveDir);
             Application.persistentDataPath = System.IO.Path.GetFullPath(saveDir);
             foreach (var pair in remote) RemoteSettings.SetValue(pair.Key, pair.Value);
