@@ -11,7 +11,7 @@ public class StoreTests
     private static GameRun WithDeals(DateTime drawn, params int[] ids)
     {
         var game = new GameRun();
-        game.Run("wait 1", "quit");
+        game.Run("quit");
         File.WriteAllText(Path.Combine(game.SaveDir, "DailyRecordDeals.json"),
             "{\"SavedDate\": \"" + drawn.ToString("o") + "\", \"DailyRecordDeals\": [" + string.Join(",", ids) + "], \"FreebieRecords\": []}");
         game.Start();
