@@ -23,7 +23,7 @@ namespace UnityEngine
         private static List<Action> s_frameEnd = new List<Action>();
         private static readonly Dictionary<(Type, string, int), MethodInfo> s_methods = new Dictionary<(Type, string, int), MethodInfo>();
         private static readonly HashSet<(Collider, Collider)> s_touching = new HashSet<(Collider, Collider)>();
-        private static readonly LoopContext s_context = new LoopContext();
+        private static LoopContext s_context = new LoopContext();
         private static List<Component> s_pending;
         private static readonly HashSet<(object, string)> s_keepEmpty = new HashSet<(object, string)>();
 
@@ -63,9 +63,8 @@ namespace UnityEngine
             Input.Held.Clear();
             Input.Down.Clear();
             Input.Up.Clear();
-            while (s_context.Queue.TryDequeue(out _))
-            {
-            }
+            // A fresh context: continuations an earlier player's tasks post late go to the old one and never run.
+            s_context = new LoopContext();
             SynchronizationContext.SetSynchronizationContext(s_context);
         }
 
