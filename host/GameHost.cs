@@ -167,6 +167,7 @@ namespace Host
             var sb = new StringBuilder();
             foreach (Component c in Object.FindObjectsOfType<Component>())
             {
+                if (c is Behaviour b && !b.enabled) continue;
                 string text = ScreenText(c);
                 if (text != null) sb.AppendLine(Path(c.transform) + ": " + text.Replace("\n", " / "));
             }
