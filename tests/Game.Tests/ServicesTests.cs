@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using GameServer;
 using UnityEngine;
@@ -46,6 +47,54 @@ public class ServicesTests
             Assert.Contains("Trinity", LeaderboardServer.Nicks);
             Assert.Contains("nameChangeButton (off)", game.Screen());
             Assert.Contains("\"Name\": \"Trinity\"", game.Saved("PlayerData"));
+        }
+    }
+}
+
+public class StorePurchaseServicesTests
+{
+    private static StoreItem[] Items()
+    {
+        return UnityEngine.Object.FindObjectsOfType<StoreItem>();
+    }
+
+    private static string Tap(Constants.StoreItemTypes type)
+    {
+        return "StoreItem#" + Array.FindIndex(Items(), i => i.StoreItemData.StoreItemType == type) + ".ItemClick";
+    }
+
+    [Fact]
+    public void J10_BillingRefusesTheGemPackAndBundleUnlessATestSetsItToPay()
+    {
+        using (var game = new GameRun())
+        {
+            game.Run("wait 12", "NameChangeMenu.ExitMenu", "MapMenu.RecordStoreClicked", "wait 1");
+            game.Run(Tap(Constants.StoreItemTypes.GemsFromIAP), "BuyDialogScript.BuyClicked", "BundleStoreItem.BundleItemClicked", "BuyDialogScript.BuyClicked", "wait 1");
+            Assert.Equal(0, GameDataHandler.Instance.PlayerData.Gems);
+            Assert.DoesNotContain(9, GameDataHandler.Instance.PlayerData.RecordIDs);
+
+            Billing.BillingService.PayForTests = true;
+            game.Run(Tap(Constants.StoreItemTypes.GemsFromIAP), "BuyDialogScript.BuyClicked", "BundleStoreItem.BundleItemClicked", "BuyDialogScript.BuyClicked", "wait 1");
+            Assert.Equal(150, GameDataHandler.Instance.PlayerData.Gems);
+            Assert.Contains(9, GameDataHandler.Instance.PlayerData.RecordIDs);
+            Assert.Contains("\"Gems\": 150", game.Saved("PlayerData"));
+        }
+    }
+
+    [Fact]
+    public void J11_TheFreebieRecordIsOwnedAfterItsAdAndGoneForToday()
+    {
+        using (var game = new GameRun())
+        {
+            game.Run("wait 12", "NameChangeMenu.ExitMenu", "MapMenu.RecordStoreClicked", "wait 1");
+            StoreItem freebie = Items().Single(i => i.StoreItemData.StoreItemType == Constants.StoreItemTypes.Freebie);
+            int id = ((StoreItemRecordScriptableObject)freebie.StoreItemData).RecordData.RecordID;
+            int copies = GameDataHandler.Instance.UpgradeDatas.Where(u => u.RecordID == id).Select(u => u.OwnedCopies).FirstOrDefault();
+            game.Run(Tap(Constants.StoreItemTypes.Freebie), "BuyDialogScript.BuyClicked", "wait 2");
+            Assert.Contains(id, GameDataHandler.Instance.PlayerData.RecordIDs);
+            Assert.Equal(copies + 1, GameDataHandler.Instance.UpgradeDatas.Single(u => u.RecordID == id).OwnedCopies);
+            Assert.Empty(GameDataHandler.Instance.GetFreebieIDs());
+            Assert.DoesNotContain(Items(), i => i.StoreItemData.StoreItemType == Constants.StoreItemTypes.Freebie && i.isActiveAndEnabled);
         }
     }
 }
