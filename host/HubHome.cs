@@ -14,7 +14,7 @@ namespace Host
             // A record in the collection or a bag slot; its mark shows only while a record is picked.
             var item = new GameObject("CollectionItem").AddComponent<CollectionItemScript>();
             item.gameObject.AddComponent<Button>().onClick.AddListener(item.ItemClicked);
-            item.Set("_clickableIndication", Inactive(item, "_clickableIndication"));
+            item.Set("_clickableIndication", Hidden(item, "_clickableIndication"));
             EngineHost.MakePrefab(item.gameObject);
 
             var page = new GameObject("CollectionPage").AddComponent<CollectionPageScript>();
@@ -31,7 +31,7 @@ namespace Host
                 .Set("_mainScrollSnap", Child<ScrollSnap>(home, "Pages").Set("_currentPage", 1))
                 .Set("_sortingButtonText", Child<Text>(sorting, "_sortingButtonText"))
                 .Set("_activeRecordHandler", ActiveRecordPopup(home))
-                .Set("DebugDialog", Inactive(home, "DebugDialog"));
+                .Set("DebugDialog", Hidden(home, "DebugDialog"));
 
             InfoMenu info = MenuPrefab<InfoMenu>(menus, false);
             Button upgrade = Child<Button>(info, "_upgradeButton");
@@ -42,14 +42,6 @@ namespace Host
 
             NotificationScriptHome badge = Child<NotificationScriptHome>(menus.StartMenu.GetComponent<MapMenu>(), "HomeNotification");
             badge.Set("myImages", new[] { badge.gameObject.AddComponent<Image>() });
-
-            GameObject Inactive(Component parent, string name)
-            {
-                var go = new GameObject(name);
-                go.transform.SetParent(parent.transform, false);
-                go.SetActive(false);
-                return go;
-            }
         }
 
         // The picked record's popup: hidden with everything in it until a record is picked; remove shows for bag records.
