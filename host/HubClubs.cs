@@ -27,6 +27,9 @@ namespace Host
             // A gig's flyer: tapping it opens the details (dancers, leaderboard, difficulty toggles, play).
             var flyer = new GameObject("GigFlyer").AddComponent<ClubGigSelectionButtonScript>();
             flyer.gameObject.AddComponent<Button>().onClick.AddListener(flyer.FlyerClicked);
+            var locked = new GameObject("_lockedParent").transform;
+            locked.SetParent(flyer.transform, false);
+            flyer.Set("_lockedParent", locked.gameObject).Set("_lockedText", Child<Text>(locked, "_lockedText"));
             var details = new GameObject("_detailsParent").transform;
             details.SetParent(flyer.transform, false);
             foreach (var level in new[] { Constants.DifficultyLevel.Easy, Constants.DifficultyLevel.Normal, Constants.DifficultyLevel.Hard })
@@ -34,7 +37,13 @@ namespace Host
             Child<Button>(details, "PlayButton").onClick.AddListener(flyer.PlayClicked);
             var rows = new ScoreRowScript[4];
             var leaderBoard = Child<GigButtonLeaderBoardScript>(details, "_leaderBoard");
-            for (int i = 0; i < rows.Length; i++) rows[i] = Child<ScoreRowScript>(leaderBoard, "Row" + i);
+            for (int i = 0; i < rows.Length; i++)
+            {
+                rows[i] = Child<ScoreRowScript>(leaderBoard, "Row" + i);
+                var smileys = new Image[5];
+                for (int s = 0; s < smileys.Length; s++) smileys[s] = Child<Image>(rows[i], "Smiley" + s);
+                rows[i].Set("smileys", smileys);
+            }
             leaderBoard.Set("scoreRowScripts", rows);
             flyer.Set("_detailsParent", details.gameObject).Set("_leaderBoard", leaderBoard)
                 .Set("_dancerInfo", Child<DancerInfoScript>(details, "_dancerInfo"));
