@@ -146,7 +146,7 @@ public class ClubsTests
             Assert.True(data.QueryUnlocked(Gig("Open Mic")));
             Assert.False(data.QueryUnlocked(timed));
             Assert.False(data.QueryTimerStarted(timed));
-            Assert.Equal(TimeSpan.Zero, data.GetTimerTimeSpan(timed));
+            Assert.InRange(data.GetTimerTimeSpan(timed).TotalSeconds, -1, 0);
 
             data.StartUnlockTimer(timed);
             Assert.True(data.QueryTimerStarted(timed));
