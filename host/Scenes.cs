@@ -70,7 +70,13 @@ namespace Host
             MenuManager menus = Root<MenuManager>();
             var map = new GameObject("MapMenu").AddComponent<MapMenu>();
             var clubs = new List<UiClubHandler>();
-            for (int i = 1; i <= 3; i++) clubs.Add(Child<UiClubHandler>(map, "Club" + i));
+            for (int i = 1; i <= 3; i++)
+            {
+                var club = Child<UiClubHandler>(map, "Club" + i);
+                Transform locked = new GameObject("_lockedParent").transform;
+                locked.SetParent(club.transform, false);
+                clubs.Add(club.Set("_lockedParent", locked.gameObject).Set("_fameNeededText", Child<UnityEngine.UI.Text>(locked, "_fameNeededText")));
+            }
             map.Set("_clubHandlers", clubs).Set("_adOfferChancePercentage", 100);
             AdCarScript car = AdOffer(map, "AdCar", Constants.AdPlacementTypes.Cash);
             AdCarScript drone = AdOffer(map, "AdDrone", Constants.AdPlacementTypes.Gems);

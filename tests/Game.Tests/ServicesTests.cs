@@ -98,3 +98,26 @@ public class StorePurchaseServicesTests
         }
     }
 }
+
+public class FlyerLeaderboardServicesTests
+{
+    [Fact]
+    public void J23_AGigFlyerShowsThePostedTopScoreAndThePlayersRank()
+    {
+        using (var game = new GameRun())
+        {
+            game.Run("wait 12", "TMP_InputField.set_text Neo", "NameChangeMenu.ConfirmButtonClicked", "wait 3");
+            GigSetupSciptableObject gig = GigSetupHandler.Instance.Gigs[0];
+            var data = new GigData { ClubId = gig.ClubSetup.ClubId, GigId = gig.GigId, LevelId = gig.LevelId, Score = 4200, Stars = 2, ApiVersion = DatabaseHandler.Instance.ApiVersion };
+            GameDataHandler.Instance.SaveGig(10, 40, data);
+            DatabaseHandler.Instance.PostHighscore(data, Constants.DifficultyLevel.Normal, gig);
+            game.Run("wait 3", "MapMenu.OnSmallClubClicked", "wait 1", "ClubGigSelectionButtonScript.FlyerClicked", "wait 2");
+
+            string screen = game.Screen();
+            Assert.Contains("Row0/playerNameText: Neo", screen);
+            Assert.Contains("Row0/scoreText: 4200", screen);
+            Assert.Contains("Row3/playerNameText: Neo", screen);
+            Assert.Contains("Row3/positionText: 1.", screen);
+        }
+    }
+}
