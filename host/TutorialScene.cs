@@ -15,6 +15,7 @@ namespace Host
             DialogHandler dialog = TutorialDialog();
             var controller = Root<TutorialController>(true);
             dialog.transform.SetParent(controller.transform, false);
+            Child<FpsChecker>(controller, "FpsChecker").Set("IsPersistant", true);
             var hand = new GameObject("Hand");
             hand.transform.SetParent(controller.transform, false);
             RawImage handImage = hand.AddComponent<RawImage>();
