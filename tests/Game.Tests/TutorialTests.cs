@@ -64,6 +64,28 @@ public class TutorialTests
     }
 
     [Fact]
+    public void J30_AFreshPlayerGetsTheIntroAndCalibrationThenTheMixingGig()
+    {
+        using (var game = new GameRun(Remote))
+        {
+            game.Run("wait 12");
+            Assert.Equal(5, SceneManager.GetActiveScene().buildIndex);
+            Assert.Contains("Hey! You there carrying that record bag, are you a DJ?", game.Screen());
+            TapScreen(game, "TutorialChapter01", 3);
+            game.Run("wait 8");
+            Assert.Equal(4, SceneManager.GetActiveScene().buildIndex);
+            Assert.Contains("But first lets calibrate the audio!", game.Screen());
+            TapScreen(game, "TutorialChapter01", 1);
+            game.Run("DelayAdjustmentController.ChangeDelay 10", "DelayAdjustmentController.ExitScene", "wait 1");
+            Assert.Equal(0.11, GameDataHandler.Instance.SavedDelayInSeconds, 3);
+            Assert.False(UnityEngine.Object.FindObjectOfType<TutorialChapter01>());
+            Assert.True(UnityEngine.Object.FindObjectOfType<TutorialChapter02>());
+            game.Run("wait 2");
+            Assert.Equal((int)Constants.Scenes.WhereHaus, SceneManager.GetActiveScene().buildIndex);
+        }
+    }
+
+    [Fact]
     public void J30_ResumesAtTheFirstStageNotDoneAndRunsTheStoreHomeAndNameChaptersToTheHub()
     {
         using (var game = new GameRun(Remote))
