@@ -94,6 +94,7 @@ namespace Host
                 .Set("buttonText", TutorialChild<TMP_Text>(bubbleButton.gameObject, "ButtonText"))
                 .Set("labelText", TutorialChild<TMP_Text>(label, "LabelText"));
             bubbleButton.gameObject.SetActive(false);
+            Object.DontDestroyOnLoad(bubble); // an asset: the persistent dialog instantiates it in later scenes
             dialog.Set("dialogParent", panel).Set("dialogBackgroundImage", panel.AddComponent<Image>())
                 .Set("speechBubblesParent", bubbles.transform).Set("imagesParent", speakers.transform)
                 .Set("speechBubblePrefab", EngineHost.MakePrefab(bubble)).Set("dialogForwardButton", forward)
