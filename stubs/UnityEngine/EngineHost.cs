@@ -511,7 +511,7 @@ namespace UnityEngine
 
         internal static void LoadScene(int index, AsyncOperation op)
         {
-            foreach (GameObject go in s_objects.Where(g => !g.m_destroyed && g.transform.m_parent == null && !g.m_keepOnLoad).ToList())
+            foreach (GameObject go in s_objects.Where(g => !g.m_destroyed && g.transform.m_parent == null && !g.m_keepOnLoad && !g.m_isAsset).ToList())
                 DestroyNow(go);
             s_destroyQueue.RemoveAll(p => p.Key.m_destroyed);
             ActiveSceneIndex = index;
