@@ -1,12 +1,237 @@
-using UnityEngine.SceneManagement;
+using System.Collections.Generic;
+using SonicBloom.Koreo;
+using SonicBloom.Koreo.Players;
+using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.UI;
+using UnityEngine.UI.Extensions;
 
 namespace Host
 {
     public static partial class Scenes
     {
         // Build indices 1-3 (Constants.Scenes LocalPub, WhereHaus, Free): one builder serves all three.
+        // The persistent managers come from the hub; a gig started straight into this scene uses GigInitials' test gig.
         private static void BuildGig()
         {
+            var camera = new GameObject("Main Camera") { tag = "MainCamera" };
+            camera.AddComponent<Camera>();
+            camera.transform.position = new Vector3(0, 5, -10);
+
+            GigDecks();
+            GigMusic();
+            GigRecordBags();
+            GigDancers();
+            GigMixing();
+            Root<ScoreSystem>();
+            GigUi();
+            Root<GlowCubeScript>().gameObject.AddComponent<MeshRenderer>();
+            Root<CrossFaderHandler>();
+            Root<GigInitials>();
+            GigMenus();
+        }
+
+        // A bare object under a parent, at a local position.
+        private static Transform Spot(Component parent, string name, Vector3 localPosition)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            go.transform.localPosition = localPosition;
+            return go.transform;
+        }
+
+        private static void GigDecks()
+        {
+            GameController game = Root<GameController>();
+            VinylPlayerHandler left = Deck(game, "LeftDeck", Constants.LeftRight.Left, -3);
+            VinylPlayerHandler right = Deck(game, "RightDeck", Constants.LeftRight.Right, 3);
+            MixerObjectHandler mixer = Child<MixerObjectHandler>(game, "Mixer");
+            mixer.gameObject.AddComponent<BoxCollider>();
+            game.LeftVinylPlayer = left;
+            game.RightVinylPlayer = right;
+            game.mixer = mixer;
+        }
+
+        private static VinylPlayerHandler Deck(GameController game, string name, Constants.LeftRight side, float x)
+        {
+            VinylPlayerHandler deck = Child<VinylPlayerHandler>(game, name).Set("_playerSide", side);
+            deck.gameObject.AddComponent<Animator>();
+            deck.gameObject.AddComponent<BoxCollider>();
+            deck.transform.localPosition = new Vector3(x, 0, 0);
+            return deck;
+        }
+
+        // The player prefab: a Koreographer on the root and one SimpleMusicPlayer a song part (player i loads part i).
+        private static void GigMusic()
+        {
+            MusicController music = Root<MusicController>();
+            var players = new GameObject("MusicPlayers");
+            players.AddComponent<Koreographer>();
+            foreach (string part in new[] { "Intro", "Main", "Outro" })
+            {
+                var player = new GameObject(part + "Player");
+                player.transform.SetParent(players.transform, false);
+                player.AddComponent<AudioSource>();
+                player.AddComponent<SimpleMusicPlayer>();
+            }
+            music.MusicPlayerPrefab = EngineHost.MakePrefab(players);
+        }
+
+        // Two bags with their spawn spots, four fly-in spots, and the record prefab (a vinyl child first).
+        private static void GigRecordBags()
+        {
+            RecordBagHandler handler = Root<RecordBagHandler>();
+            var record = new GameObject("Record");
+            record.AddComponent<MeshRenderer>();
+            record.AddComponent<RecordController>();
+            var vinyl = new GameObject("Vinyl");
+            vinyl.transform.SetParent(record.transform, false);
+            vinyl.AddComponent<MeshRenderer>();
+            vinyl.AddComponent<CircleCollider2D>();
+            vinyl.AddComponent<VinylHandler>();
+            GameData.Apply(record.GetComponent<RecordController>());
+
+            var bags = new RecordBag[2];
+            var spawns = new Transform[2];
+            for (int i = 0; i < 2; i++)
+            {
+                bags[i] = Child<RecordBag>(handler, "RecordBag" + i).Set("_bagIndex", i);
+                bags[i].transform.localPosition = new Vector3(i == 0 ? -6 : 6, 0, -2);
+                spawns[i] = Spot(bags[i], "Spawn", Vector3.zero);
+            }
+            var flyIn = new List<Transform>();
+            for (int i = 0; i < 4; i++) flyIn.Add(Spot(handler, "FlyInSpot" + i, new Vector3(-3 + 2 * i, 2, -3)));
+            handler.Set("_redordPrefab", EngineHost.MakePrefab(record)).Set("_spawnpoints", spawns).Set("recordBags", bags)
+                .Set("_flyInSpots", flyIn).Set("_recordCooldownSeconds", 10f);
+        }
+
+        // Eight wall spots, the dancer prefab and one model with a texture a colour; the floor's four group pivots; four bars.
+        private static void GigDancers()
+        {
+            DancerController dancers = Root<DancerController>();
+            var wall = new GameObject("DancerSpawnPoints");
+            for (int i = 0; i < 8; i++) Spot(wall.transform, "SpawnPoint" + i, new Vector3(-7 + 2 * i, 0, 10));
+
+            var dancer = new GameObject("Dancer");
+            dancer.AddComponent<NavMeshAgent>();
+            Dancer script = dancer.AddComponent<Dancer>();
+            GameData.Apply(script);
+            Spot(dancer.transform, "DanceOMeter", Vector3.up * 2).gameObject.AddComponent<RotateTowardsCameraScript>();
+            GameObject arrow = Spot(dancer.transform, "DirectionArrow", Vector3.up * 2).gameObject;
+            arrow.AddComponent<Image>();
+            script.Set("_directionArrowScript", arrow.AddComponent<MeterArrowScript>());
+
+            var model = new GameObject("DancerModel");
+            model.AddComponent<Animator>();
+            Spot(model.transform, "Body", Vector3.zero).gameObject.AddComponent<SkinnedMeshRenderer>();
+            var textures = new List<Texture>();
+            foreach (string colour in System.Enum.GetNames(typeof(Constants.RecordAndDancerColors)))
+                textures.Add(new Texture2D(4, 4) { name = "Dancer" + colour });
+
+            dancers.Set("_dancerSpawnPointParent", wall).Set("_prefabDancer", EngineHost.MakePrefab(dancer))
+                .Set("DancerModels", new List<DancerController.DancerModel>
+                {
+                    new DancerController.DancerModel { DancerObject = EngineHost.MakePrefab(model), ColorTextures = textures }
+                });
+
+            DancefloorHandler floor = Root<DancefloorHandler>();
+            var pivots = new GameObject("GroupPositions");
+            for (int i = 0; i < 4; i++) Spot(pivots.transform, "Pivot" + i, new Vector3(-3 + 2 * i, 0, 3));
+            floor.Set("_groupPositionsParent", pivots);
+
+            DancingBarHandler bars = Root<DancingBarHandler>();
+            for (int i = 0; i < 4; i++)
+            {
+                DancingBar bar = Child<DancingBar>(bars, "DancingBar" + i);
+                bar.gameObject.AddComponent<Animator>();
+                bar.gameObject.AddComponent<LayoutGroup>();
+                bar.gameObject.AddComponent<LayoutGroupToggler>();
+                for (int j = 0; j < 10; j++) Spot(bar, "Bar" + j, Vector3.zero).gameObject.AddComponent<Image>();
+            }
+        }
+
+        // Three lines (x -1, 0, 1; 8 long) under the mode's parent, each with a trigger on its hitting zone; the hitting
+        // line at y -2, the buffer gate at the zone's top edge; a pool of markers kept away from the zones.
+        private static void GigMixing()
+        {
+            MixingModeController mixing = Root<MixingModeController>();
+            Transform parent = Spot(mixing, "MixingMode", Vector3.zero);
+            var lines = new Transform[3];
+            for (int i = 0; i < 3; i++)
+            {
+                lines[i] = Spot(parent, "Line0" + (i + 1), new Vector3(i - 1, 0, 0));
+                lines[i].gameObject.AddComponent<SpriteRenderer>().size = new Vector2(0.5f, 8);
+                Transform zone = Spot(lines[i], "HittingZone", new Vector3(0, -2, 0));
+                zone.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+                zone.gameObject.AddComponent<MixingHittingAreaTrigger>();
+            }
+
+            var marker = new GameObject("HitMarker");
+            marker.transform.localScale = Vector3.one * 0.5f;
+            SpriteRenderer sprite = marker.AddComponent<SpriteRenderer>();
+            marker.AddComponent<BoxCollider>();
+            marker.AddComponent<MixingHitMarker>().Set("_mySpriteRenderer", sprite);
+
+            var effect = new GameObject("SuccessHitEffect");
+            effect.AddComponent<SuccessHitEffectScript>();
+            effect.AddComponent<ParticleSystem>();
+
+            mixing.Set("_parentObject", parent.gameObject).Set("_line01", lines[0]).Set("_line02", lines[1]).Set("_line03", lines[2])
+                .Set("_hittingLineTransform", Spot(parent, "HittingLine", new Vector3(0, -2, 0)))
+                .Set("_bufferGateTransform", Spot(parent, "BufferGate", new Vector3(0, -1.5f, 0)))
+                .Set("_markerPoolParent", Spot(mixing, "MarkerPool", new Vector3(0, 50, 0)))
+                .Set("_amountOfMarkersInPool", 30)
+                .Set("_markerPrefab", EngineHost.MakePrefab(marker))
+                .Set("_successHitEffectPrefab", EngineHost.MakePrefab(effect));
+        }
+
+        private static void GigUi()
+        {
+            GigUiHandler ui = Root<GigUiHandler>();
+            var reward = new GameObject("RewardText");
+            GameData.Apply(reward.AddComponent<RewardTextScript>());
+            ui.Set("RewardTextPrefab", EngineHost.MakePrefab(reward));
+
+            GigSmileysHandler smileys = Root<GigSmileysHandler>();
+            smileys.gameObject.AddComponent<ContentSizeFitter>();
+            smileys.gameObject.AddComponent<LayoutGroup>();
+            smileys.Set("_smileyImages", Smileys(smileys, true));
+        }
+
+        // Five smiley images; framed ones sit each in a frame the gig hides by difficulty.
+        private static Image[] Smileys(Component parent, bool framed = false)
+        {
+            var images = new Image[5];
+            for (int i = 0; i < 5; i++)
+            {
+                Component holder = framed ? Spot(parent, "Smiley" + (i + 1), Vector3.zero) : parent;
+                images[i] = Child<Image>(holder, framed ? "Fill" : "Smiley" + (i + 1));
+            }
+            return images;
+        }
+
+        // GigUiMenu opens first; the pause and ending menus carry their canvases, the ending one its leaderboard rows.
+        private static void GigMenus()
+        {
+            MenuManager menus = Root<MenuManager>();
+            GigUiMenu hud = new GameObject("GigUiMenu").AddComponent<GigUiMenu>();
+            hud.gameObject.AddComponent<Canvas>();
+            GameData.Apply(hud);
+            menus.StartMenu = EngineHost.MakePrefab(hud.gameObject);
+
+            MenuPrefab<GigPauseMenu>(menus, true).gameObject.AddComponent<Canvas>();
+
+            GigEndingMenu ending = MenuPrefab<GigEndingMenu>(menus, false);
+            ending.gameObject.AddComponent<Canvas>();
+            SmileysHandler endSmileys = Child<SmileysHandler>(ending, "Smileys");
+            endSmileys.Set("_smileys", Smileys(endSmileys));
+            GigEndLeaderboardHandler board = Child<GigEndLeaderboardHandler>(ending, "Leaderboard");
+            for (int i = 0; i < 6; i++)
+            {
+                GigEndLeaderboardRowScript row = Child<GigEndLeaderboardRowScript>(board, "Row" + i);
+                row.Set("smileys", Smileys(row));
+            }
+            ending.Set("_smileysHandler", endSmileys).Set("gigEndLeaderboardHandler", board);
         }
     }
 }

@@ -1,0 +1,172 @@
+using System.Linq;
+using SonicBloom.Koreo.Players;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class GigTests
+{
+    // Straight into scene 3 with GigInitials' test gig (Easy, 60 seconds).
+    private static void OpenGig(GameRun game)
+    {
+        game.Run("wait 12", "SceneLoader.LoadScene 3", "wait 3");
+    }
+
+    // A tap released over bag n (its OnMouseOver sees the mouse-up).
+    private static readonly string[] TapBag0 = { "Input.Press Mouse0", "wait 0.02", "RecordBag#0.OnMouseOver" };
+
+    // The first record of bag 0 dragged onto the left deck (VinylPlayerHandler#0) and dropped there.
+    private static readonly string[] DropOnLeftDeck =
+    {
+        "VinylHandler#0.OnMouseDown", "VinylHandler#0.OnMouseDrag", "VinylPlayerHandler#0.OnMouseEnter", "VinylHandler#0.OnMouseUp"
+    };
+
+    private static RecordController[] Records(int bag)
+    {
+        return Object.FindObjectOfType<RecordBagHandler>().transform.GetChild(bag).GetComponentsInChildren<RecordController>();
+    }
+
+    private static Dancer[] Dancers()
+    {
+        return Object.FindObjectsOfType<Dancer>();
+    }
+
+    private static object Field(object target, string name)
+    {
+        return target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(target);
+    }
+
+    private static string GigTime()
+    {
+        return ((TMPro.TMP_Text)Field(GigUiHandler.Instance, "_gigTimeText")).text;
+    }
+
+    [Fact]
+    public void J15_GigOpensWithTheSavedBagsRecordsAndTheGigsDancersByColourAtTheWall()
+    {
+        using (var game = new GameRun())
+        {
+            OpenGig(game);
+            Assert.Equal(3, SceneManager.GetActiveScene().buildIndex);
+            var bags = RecordBagSetup.Instance.GetRecordBags();
+            for (int bag = 0; bag < bags.Count; bag++)
+            {
+                RecordController[] records = Records(bag);
+                Assert.Equal(bags[bag].Select(r => r == null ? -1 : r.RecordID), records.Select(r => r.RecordData == null ? -1 : r.RecordData.Record.RecordID));
+                Assert.All(records, r => Assert.True(r.InBag));
+            }
+
+            GigSetupSciptableObject gig = GigInitials.Instance.GigSetup;
+            Dancer[] dancers = Dancers();
+            Assert.Equal(gig.DancersWithColors.Sum(d => d.Amount) + gig.RandomDancers, dancers.Length);
+            foreach (var group in gig.DancersWithColors)
+                Assert.True(dancers.Count(d => d.DancerColor == group.Colors) >= group.Amount);
+            Assert.All(dancers, d => Assert.Equal(Constants.DancerState.Waiting, d.DancerState));
+            Assert.All(dancers, d => Assert.Equal(10f, d.transform.position.z, 3));
+            Assert.Equal(Constants.MainPlayer.Idle, GameController.Instance.MainPlayer);
+        }
+    }
+
+    [Fact]
+    public void J16_ABagOpensOnMouseUpOverItItsRecordsFlyOutAndItClosesAgain()
+    {
+        using (var game = new GameRun())
+        {
+            OpenGig(game);
+            RecordBag bag = Object.FindObjectOfType<RecordBag>();
+            Quaternion closed = bag.transform.localRotation;
+
+            game.Run("RecordBag#0.OnMouseOver");
+            Assert.True(Records(0).All(r => r.InBag));
+
+            game.Run(TapBag0);
+            Transform[] spots = ((System.Collections.Generic.List<Transform>)Field(RecordBagHandler.Instance, "_flyInSpots")).ToArray();
+            RecordController[] records = Records(0);
+            Assert.NotEqual(closed, bag.transform.localRotation);
+            for (int i = 0; i < records.Length; i++)
+            {
+                Assert.False(records[i].InBag);
+                Assert.True(Vector3.Distance(spots[i].position, records[i].transform.position) < 1e-4f);
+                Assert.Equal(-0.0085f, records[i].transform.GetChild(0).localPosition.x, 4);
+            }
+
+            game.Run("wait 0.5");
+            game.Run(TapBag0);
+            Assert.Equal(closed, bag.transform.localRotation);
+            Assert.All(Records(0), r => Assert.True(r.InBag));
+            Assert.All(Records(0), r => Assert.Equal(0f, r.transform.GetChild(0).localPosition.x));
+        }
+    }
+
+    [Fact]
+    public void J17_ARecordDroppedOnADeckPlaysStartsTheGigMovesTheFaderAndFillsTheFloor()
+    {
+        using (var game = new GameRun())
+        {
+            OpenGig(game);
+            Assert.Equal("VinylPlayerHandler#0", "VinylPlayerHandler#" + System.Array.IndexOf(Object.FindObjectsOfType<VinylPlayerHandler>(), GameController.Instance.LeftVinylPlayer));
+            game.Run(TapBag0);
+            RecordController first = Records(0)[0];
+            game.Run(DropOnLeftDeck);
+            game.Run("wait 1");
+
+            GameController gc = GameController.Instance;
+            Assert.Equal(Constants.SongState.Intro, gc.LeftPlayerSongState);
+            Assert.Equal(Constants.SongState.Empty, gc.RightPlayerSongState);
+            Assert.Equal(Constants.MainPlayer.Left, gc.MainPlayer);
+            Assert.Equal(Constants.CrossFaderState.Left, gc.CrossFaderState);
+            Transform knob = (Transform)Field(CrossFaderHandler.Instance, "_knob");
+            Assert.Equal(-1f, knob.localPosition.x, 3);
+            Assert.Equal("0:59", GigTime());
+            Assert.True(first.InBag);
+            Assert.Same(first.RecordData, MusicController.Instance.LeftVinylPlayerRecordData);
+
+            game.Run("wait 5");
+            RecordCommonScriptableObject record = first.RecordData.Record;
+            Assert.Contains(Dancers(), d => d.DancerColor == record.RecordAndDancerColor && d.DancerState == Constants.DancerState.Dancing);
+            Assert.All(Dancers().Where(d => !record.ContainsColor(d.DancerColor)), d => Assert.Equal(Constants.DancerState.Waiting, d.DancerState));
+            int score = ScoreSystem.Instance.RoundedScore;
+            game.Run("wait 2");
+            Assert.True(ScoreSystem.Instance.RoundedScore > score);
+
+            game.Run("wait 3");
+            Assert.Equal(Constants.SongState.Main, gc.LeftPlayerSongState);
+        }
+    }
+
+    [Fact]
+    public void J20_PauseStopsTimeAndMusicContinueResumesQuitPaysTheNoSmileyFeeAndReturnsToTheHub()
+    {
+        using (var game = new GameRun())
+        {
+            OpenGig(game);
+            game.Run(TapBag0);
+            game.Run(DropOnLeftDeck);
+            game.Run("wait 2", "GigUiMenu.PauseClicked");
+            AudioSource intro = MusicController.Instance.GetComponentsInChildren<SimpleMusicPlayer>()
+                .First(p => p.transform.parent.gameObject.name == "LeftMusicPlayers").GetComponent<AudioSource>();
+            string time = GigTime();
+            Assert.Equal(0f, Time.timeScale);
+            Assert.False(intro.isPlaying);
+            Assert.Contains("GigPauseMenu(Clone)", game.Screen());
+            game.Run("wait 2");
+            Assert.Equal(time, GigTime());
+
+            game.Run("GigPauseMenu.ContinueButtonClicked", "wait 1");
+            Assert.Equal(1f, Time.timeScale);
+            Assert.True(intro.isPlaying);
+            Assert.NotEqual(time, GigTime());
+            Assert.DoesNotContain("GigPauseMenu(Clone)", game.Screen());
+
+            GigSetupSciptableObject gig = GigInitials.Instance.GigSetup;
+            int cash = GameDataHandler.Instance.PlayerData.Cash, fame = GameDataHandler.Instance.PlayerData.Fame;
+            game.Run("GigUiMenu.PauseClicked", "GigPauseMenu.QuitGigButtonClicked");
+            Assert.Contains("Consequenses: / Fame: +0 / Cash: +0", game.Screen());
+            game.Run("GigPauseMenu.DialogYesButtonClicked", "wait 3");
+            Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
+            Assert.Equal(1f, Time.timeScale);
+            Assert.Equal(cash + gig.CashFromStars[0], GameDataHandler.Instance.PlayerData.Cash);
+            Assert.Equal(fame + gig.FameFromStars[0], GameDataHandler.Instance.PlayerData.Fame);
+        }
+    }
+}
