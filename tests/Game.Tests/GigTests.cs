@@ -36,6 +36,11 @@ public class GigTests
         return target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(target);
     }
 
+    private static void Field(object target, string name, object value)
+    {
+        target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
+    }
+
     private static string GigTime()
     {
         return ((TMPro.TMP_Text)Field(GigUiHandler.Instance, "_gigTimeText")).text;
@@ -167,6 +172,151 @@ public class GigTests
             Assert.Equal(1f, Time.timeScale);
             Assert.Equal(cash + gig.CashFromStars[0], GameDataHandler.Instance.PlayerData.Cash);
             Assert.Equal(fame + gig.FameFromStars[0], GameDataHandler.Instance.PlayerData.Fame);
+        }
+    }
+
+    // Record k of the spawned ones (bag 0 first) dragged from deck `from` (if any) onto deck `to`, bag 0 opened first.
+    private static string[] Drop(int record, int to, int from = -1)
+    {
+        var lines = TapBag0.ToList();
+        if (from >= 0) lines.Add("VinylPlayerHandler#" + from + ".OnMouseExit");
+        lines.AddRange(new[] { "VinylHandler#" + record + ".OnMouseDown", "VinylPlayerHandler#" + to + ".OnMouseEnter", "VinylHandler#" + record + ".OnMouseUp" });
+        return lines.ToArray();
+    }
+
+    [Fact]
+    public void ScorePerSecondGrowsExponentiallyWithTheDancersAndNeedsOne()
+    {
+        using (var game = new GameRun())
+        {
+            OpenGig(game);
+            game.Run("ScoreSystem.StartScoring", "wait 5");
+            Assert.Equal(0, ScoreSystem.Instance.RoundedScore);
+
+            // Test gig: LocalPub (1), level 0: 10 * e^(0.075 * 4) = 13.5 points a second, shown floored to ten.
+            game.Run("ScoreSystem.set_AmountOfDancers 4", "wait 10");
+            Assert.Equal(130, ScoreSystem.Instance.RoundedScore);
+            string screen = game.Screen();
+            Assert.Contains("GigUiHandler/_gigScoreText: 0000130", screen);
+            Assert.Contains("GigUiHandler/_scoreMultiplierText: x1.5", screen);
+
+            game.Run("ScoreSystem.StopScoring", "wait 5");
+            Assert.Equal(130, ScoreSystem.Instance.RoundedScore);
+        }
+    }
+
+    [Fact]
+    public void AudibleColourIsTheMainDecksUntilSyncedThenTheCrossfadersSide()
+    {
+        using (var game = new GameRun())
+        {
+            OpenGig(game);
+            GameController gc = GameController.Instance;
+            var colours = (Constants.RecordAndDancerColors[])System.Enum.GetValues(typeof(Constants.RecordAndDancerColors));
+            Assert.All(colours, c => Assert.False(gc.CompareToAudibleRecordColor(c)));
+
+            RecordController[] records = Records(0);
+            RecordCommonScriptableObject left = records[0].RecordData.Record, right = records[1].RecordData.Record;
+            Assert.False(right.ContainsColor(left.RecordAndDancerColor));
+            game.Run(Drop(0, 0));
+            game.Run("wait 1");
+            game.Run(Drop(1, 1, 0));
+            game.Run("wait 1");
+            Assert.True(gc.MixingMode);
+            Assert.All(colours, c => Assert.Equal(left.ContainsColor(c), gc.CompareToAudibleRecordColor(c)));
+
+            game.Run("GameController.set_PlayersSynced true", "GameController.CrossFaderTo Right");
+            Assert.All(colours, c => Assert.Equal(right.ContainsColor(c), gc.CompareToAudibleRecordColor(c)));
+            game.Run("GameController.CrossFaderTo Middle");
+            Assert.All(colours, c => Assert.Equal(left.ContainsColor(c) || right.ContainsColor(c), gc.CompareToAudibleRecordColor(c)));
+            game.Run("GameController.CrossFaderTo Left");
+            Assert.All(colours, c => Assert.Equal(left.ContainsColor(c), gc.CompareToAudibleRecordColor(c)));
+        }
+    }
+
+    [Fact]
+    public void ARecordPlaysIntroThenLoopsMainUntilSyncedThenOutroAndTheOtherDeckBecomesMain()
+    {
+        using (var game = new GameRun())
+        {
+            OpenGig(game);
+            GameController gc = GameController.Instance;
+            game.Run(Drop(0, 0));
+            game.Run("wait 1");
+            Assert.Equal(Constants.SongState.Intro, gc.LeftPlayerSongState);
+            Assert.Equal(Constants.MainPlayer.Left, gc.MainPlayer);
+            game.Run("wait 8");
+            Assert.Equal(Constants.SongState.Main, gc.LeftPlayerSongState);
+            game.Run("wait 8");
+            Assert.Equal(Constants.SongState.Main, gc.LeftPlayerSongState);
+
+            game.Run("GameController.set_PlayersSynced true", "wait 8");
+            Assert.Equal(Constants.SongState.Outro, gc.LeftPlayerSongState);
+            game.Run("wait 8");
+            Assert.Equal(Constants.SongState.Empty, gc.LeftPlayerSongState);
+            Assert.Null(MusicController.Instance.LeftVinylPlayerRecordData);
+            Assert.False(gc.PlayersSynced);
+            Assert.Equal(Constants.MainPlayer.Right, gc.MainPlayer);
+        }
+    }
+
+    [Fact]
+    public void ADeckRefusesARecordWhilePlayingOrInMixingMode()
+    {
+        using (var game = new GameRun())
+        {
+            OpenGig(game);
+            GameController gc = GameController.Instance;
+            RecordController[] records = Records(0);
+            game.Run(Drop(0, 0));
+            game.Run("wait 1");
+
+            game.Run(Drop(1, 0));
+            Assert.Same(records[0].RecordData, MusicController.Instance.LeftVinylPlayerRecordData);
+            Assert.False(records[1].InBag);
+            Assert.Equal(-0.0085f, records[1].transform.GetChild(0).localPosition.x, 4);
+
+            Field(MixingModeController.Instance, "_mixingModeOn", true);
+            game.Run("VinylPlayerHandler#0.OnMouseExit", "VinylPlayerHandler#1.OnMouseEnter", "VinylHandler#1.OnMouseDown", "VinylHandler#1.OnMouseUp", "wait 1");
+            Assert.Equal(Constants.SongState.Empty, gc.RightPlayerSongState);
+            Assert.Null(MusicController.Instance.RightVinylPlayerRecordData);
+        }
+    }
+
+    [Fact]
+    public void ATemptedDancerWalksToTheFloorDancesAndWhenItsMeterEmptiesRagesAndWalksBackToTheWall()
+    {
+        using (var game = new GameRun())
+        {
+            OpenGig(game);
+            RecordCommonScriptableObject record = Records(0)[0].RecordData.Record;
+            Dancer dancer = Dancers().First(d => d.DancerColor == record.RecordAndDancerColor);
+            Field(dancer, "_domTargetValue", 100f);
+
+            dancer.AffectDancer(UpgradeHandler.Instance.GetUpgradeableRecord(record));
+            Assert.Equal(Constants.DancerState.WalkingToFloor, dancer.DancerState);
+            game.Run("wait 5");
+            Assert.Equal(Constants.DancerState.Dancing, dancer.DancerState);
+            Assert.True(Vector3.Distance((Vector3)Field(dancer, "_myDancePosition"), dancer.transform.position) < 0.1f);
+            Assert.Equal(1, ((int[])Field(DancerController.Instance, "_dancingDancersList")).Sum());
+
+            // No record is audible: once the meter is empty the dancer rages, then walks back and waits.
+            game.Run("wait 16");
+            Field(dancer, "_danceOMeter", 0.01f);
+            game.Run("wait 0.5");
+            Assert.Equal(Constants.DancerState.Angry, dancer.DancerState);
+            Assert.Equal(0, ((int[])Field(DancerController.Instance, "_dancingDancersList")).Sum());
+            dancer.AffectDancer(UpgradeHandler.Instance.GetUpgradeableRecord(record));
+            Assert.Equal(Constants.DancerState.Dancing, dancer.DancerState);
+
+            game.Run("wait 17");
+            Assert.Equal(Constants.DancerState.Dancing, dancer.DancerState);
+            Field(dancer, "_danceOMeter", 0.01f);
+            game.Run("wait 0.5");
+            Assert.Equal(Constants.DancerState.Angry, dancer.DancerState);
+            game.Run("wait 10");
+            Assert.Equal(Constants.DancerState.Waiting, dancer.DancerState);
+            Assert.True(Vector3.Distance((Vector3)Field(dancer, "_myWallPosition"), dancer.transform.position) < 0.1f);
         }
     }
 }
