@@ -89,7 +89,11 @@ namespace Host
             vinyl.AddComponent<MeshRenderer>();
             vinyl.AddComponent<CircleCollider2D>();
             vinyl.AddComponent<VinylHandler>();
-            GameData.Apply(record.GetComponent<RecordController>());
+            RecordController controller = record.GetComponent<RecordController>();
+            GameObject info = Hidden(controller, "Info"), timer = Hidden(controller, "Timer");
+            controller.Set("_infoParent", info).Set("_levelNumberText", Child<Text>(info.transform, "LevelNumber"))
+                .Set("_timerParent", timer).Set("_timerText", Child<Text>(timer.transform, "TimerText"));
+            GameData.Apply(controller);
 
             var bags = new RecordBag[2];
             var spawns = new Transform[2];
@@ -198,6 +202,14 @@ namespace Host
             smileys.Set("_smileyImages", Smileys(smileys, true));
         }
 
+        // A text that starts disabled.
+        private static TMPro.TMP_Text Revealed(Component parent, string name)
+        {
+            TMPro.TMP_Text text = Child<TMPro.TMP_Text>(parent, name);
+            text.enabled = false;
+            return text;
+        }
+
         // Five smiley images; framed ones sit each in a frame the gig hides by difficulty.
         private static Image[] Smileys(Component parent, bool framed = false)
         {
@@ -216,14 +228,28 @@ namespace Host
             MenuManager menus = Root<MenuManager>();
             GigUiMenu hud = new GameObject("GigUiMenu").AddComponent<GigUiMenu>();
             hud.gameObject.AddComponent<Canvas>();
+            hud.Set("_debugOverlay", Hidden(hud, "DebugOverlay"));
+            Child<Button>(hud, "PauseButton").onClick.AddListener(hud.PauseClicked);
             GameData.Apply(hud);
             menus.StartMenu = EngineHost.MakePrefab(hud.gameObject);
 
-            MenuPrefab<GigPauseMenu>(menus, true).gameObject.AddComponent<Canvas>();
+            GigPauseMenu pause = MenuPrefab<GigPauseMenu>(menus, true);
+            pause.gameObject.AddComponent<Canvas>();
+            GameObject dialog = Hidden(pause, "ConfirmationDialog");
+            pause.Set("_confirmationDialog", dialog).Set("_conseText", Child<Text>(dialog.transform, "ConsequencesText"));
+            Child<Button>(pause, "ContinueButton").onClick.AddListener(pause.ContinueButtonClicked);
+            Child<Button>(pause, "QuitButton").onClick.AddListener(pause.QuitGigButtonClicked);
+            Child<Button>(dialog.transform, "YesButton").onClick.AddListener(pause.DialogYesButtonClicked);
+            Child<Button>(dialog.transform, "NoButton").onClick.AddListener(pause.DialogNoButtonClicked);
 
             GigEndingMenu ending = MenuPrefab<GigEndingMenu>(menus, false);
             ending.gameObject.AddComponent<Canvas>();
-            SmileysHandler endSmileys = Child<SmileysHandler>(ending, "Smileys");
+            // The results are revealed one by one: points and fame texts are enabled, the other rows shown.
+            GameObject smileysParent = Hidden(ending, "SmileysParent");
+            SmileysHandler endSmileys = Child<SmileysHandler>(smileysParent.transform, "Smileys");
+            ending.Set("_smileysParent", smileysParent).Set("pointsText", Revealed(ending, "Points")).Set("fameText", Revealed(ending, "Fame"));
+            foreach (string row in new[] { "fee", "bonus", "total" })
+                ending.Set(row + "Text", Child<TMPro.TMP_Text>(Hidden(ending, row + "Row").transform, row + "Text"));
             endSmileys.Set("_smileys", Smileys(endSmileys));
             GigEndLeaderboardHandler board = Child<GigEndLeaderboardHandler>(ending, "Leaderboard");
             for (int i = 0; i < 6; i++)

@@ -153,7 +153,7 @@ public class GigTests
             string time = GigTime();
             Assert.Equal(0f, Time.timeScale);
             Assert.False(intro.isPlaying);
-            Assert.Contains("GigPauseMenu(Clone)", game.Screen());
+            Assert.Contains("[button] MenuManager/GigPauseMenu(Clone)/ContinueButton", game.Screen());
             game.Run("wait 2");
             Assert.Equal(time, GigTime());
 
@@ -162,6 +162,7 @@ public class GigTests
             Assert.True(intro.isPlaying);
             Assert.NotEqual(time, GigTime());
             Assert.DoesNotContain("GigPauseMenu(Clone)", game.Screen());
+            Assert.Contains("[button] MenuManager/GigUiMenu(Clone)/PauseButton", game.Screen());
 
             GigSetupSciptableObject gig = GigInitials.Instance.GigSetup;
             int cash = GameDataHandler.Instance.PlayerData.Cash, fame = GameDataHandler.Instance.PlayerData.Fame;
