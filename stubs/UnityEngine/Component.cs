@@ -17,6 +17,13 @@ namespace UnityEngine
             get { return m_gameObject; }
         }
 
+        // A component's name is its object's.
+        public override string name
+        {
+            get { return m_gameObject == null ? base.name : m_gameObject.name; }
+            set { if (m_gameObject == null) base.name = value; else m_gameObject.name = value; }
+        }
+
         public Transform transform
         {
             get { return m_gameObject.transform; }

@@ -422,6 +422,7 @@ namespace UnityEngine
                 s_destroyQueue.Remove(pair);
                 DestroyNow(pair.Key);
             }
+            SettleThreadPool();
             DrainContext();
             Time.time += Time.deltaTime;
             Time.unscaledTime += FrameLength;
@@ -431,6 +432,16 @@ namespace UnityEngine
         {
             int frames = Mathf.RoundToInt(seconds / FrameLength);
             for (int i = 0; i < frames && !QuitRequested; i++) Frame();
+        }
+
+        // Work the scripts handed to the thread pool this frame (a ContinueWith) finishes before the frame ends, as it
+        // would in the real time a frame takes, so its continuation is back on the loop on the next drain.
+        private static void SettleThreadPool()
+        {
+            if (ThreadPool.PendingWorkItemCount == 0) return;
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (ThreadPool.PendingWorkItemCount > 0 && clock.ElapsedMilliseconds < 200) Thread.Sleep(1);
+            Thread.Sleep(1);
         }
 
         private static void DrainContext()

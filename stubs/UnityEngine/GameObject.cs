@@ -78,7 +78,6 @@ namespace UnityEngine
         {
             Component c = (Component)Activator.CreateInstance(type, true);
             c.m_gameObject = this;
-            c.name = name;
             m_components.Add(c);
             EngineHost.Register(c);
             return c;

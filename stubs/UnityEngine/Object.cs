@@ -13,7 +13,7 @@ namespace UnityEngine
         private readonly int m_id = ++s_nextId;
         internal bool m_destroyed;
 
-        public string name { get; set; }
+        public virtual string name { get; set; }
         public HideFlags hideFlags { get; set; }
 
         public int GetInstanceID()

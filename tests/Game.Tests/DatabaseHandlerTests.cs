@@ -19,6 +19,7 @@ public class DatabaseHandlerTests
     private static T Await<T>(GameRun game, Task<T> task)
     {
         for (int i = 0; i < 20 && !task.IsCompleted; i++) game.Run("wait 0.5");
+        Assert.True(task.IsCompleted, "the request never finished");
         return task.GetAwaiter().GetResult();
     }
 
