@@ -96,7 +96,7 @@ public class TutorialChapter03 : TutorialChapter
             case 4:
                 Singleton<DialogHandler>.Instance.ClearDialog();
                 // Starts the tutorial gig
-                Singleton<GigSetupHandler>.Instance.StartTutorialGig(Constants.Scenes.LocalPub,gigSetupToUse, Constants.DifficultyLevel.Easy);
+                Singleton<GigSetupHandler>.Instance.StartTutorialGig(Constants.Scenes.Free,gigSetupToUse, Constants.DifficultyLevel.Easy);
                 // LoadingUiFadedIn moves the chapter to step 5. GigStarted unregisters
                 // LoadingUiFadedOut, not LoadingUiFadedIn, so this listener stays registered.
                 StartListening(EventManager.Events.LoadingUiFadedIn, GigStarted);
