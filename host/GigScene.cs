@@ -228,7 +228,11 @@ namespace Host
             MenuManager menus = Root<MenuManager>();
             GigUiMenu hud = new GameObject("GigUiMenu").AddComponent<GigUiMenu>();
             hud.gameObject.AddComponent<Canvas>();
-            hud.Set("_debugOverlay", Hidden(hud, "DebugOverlay"));
+            // The debug overlay: a beat count a deck, shown from the pause menu.
+            GameObject overlay = Hidden(hud, "DebugOverlay");
+            foreach (var side in new[] { Constants.LeftRight.Left, Constants.LeftRight.Right })
+                Child<Text>(overlay.transform, side + "BeatCount").gameObject.AddComponent<DebugBeatCountScript>().Set("_playerSide", side);
+            hud.Set("_debugOverlay", overlay);
             Child<Button>(hud, "PauseButton").onClick.AddListener(hud.PauseClicked);
             GameData.Apply(hud);
             menus.StartMenu = EngineHost.MakePrefab(hud.gameObject);
@@ -241,6 +245,7 @@ namespace Host
             Child<Button>(pause, "QuitButton").onClick.AddListener(pause.QuitGigButtonClicked);
             Child<Button>(dialog.transform, "YesButton").onClick.AddListener(pause.DialogYesButtonClicked);
             Child<Button>(dialog.transform, "NoButton").onClick.AddListener(pause.DialogNoButtonClicked);
+            Child<Button>(pause, "DebugOverlayButton").onClick.AddListener(pause.ShowDebugOverlay);
 
             GigEndingMenu ending = MenuPrefab<GigEndingMenu>(menus, false);
             ending.gameObject.AddComponent<Canvas>();
@@ -251,13 +256,27 @@ namespace Host
             foreach (string row in new[] { "fee", "bonus", "total" })
                 ending.Set(row + "Text", Child<TMPro.TMP_Text>(Hidden(ending, row + "Row").transform, row + "Text"));
             endSmileys.Set("_smileys", Smileys(endSmileys));
+            Child<Button>(ending, "ContinueButton").onClick.AddListener(ending.ContinueClicked);
             GigEndLeaderboardHandler board = Child<GigEndLeaderboardHandler>(ending, "Leaderboard");
             for (int i = 0; i < 6; i++)
             {
+                // A row's smileys start off; SetupRow lights the scored ones.
                 GigEndLeaderboardRowScript row = Child<GigEndLeaderboardRowScript>(board, "Row" + i);
-                row.Set("smileys", Smileys(row));
+                Image[] rowSmileys = Smileys(row);
+                foreach (Image smiley in rowSmileys) smiley.enabled = false;
+                row.Set("smileys", rowSmileys);
             }
             ending.Set("_smileysHandler", endSmileys).Set("gigEndLeaderboardHandler", board);
+            GigDialog();
+        }
+
+        // The dialog the ad offer speaks in (a bubble prefab with its button and label), unless one persists (tutorial).
+        private static void GigDialog()
+        {
+            if (DialogHandler.Instance) return;
+            var bubble = new GameObject("SpeechBubble");
+            bubble.AddComponent<SpeechBubbleScript>();
+            Root<DialogHandler>().Set("speechBubblePrefab", EngineHost.MakePrefab(bubble));
         }
     }
 }
