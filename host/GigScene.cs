@@ -169,6 +169,13 @@ namespace Host
                 zone.gameObject.AddComponent<BoxCollider>().isTrigger = true;
                 zone.gameObject.AddComponent<MixingHittingAreaTrigger>();
             }
+            // The centre point (tutorial: "marker in the middle"): a thin trigger across the lines just under the zones
+            // (touching none), which a marker's collider crosses while it is still in its zone.
+            Transform centre = Spot(parent, "CenterPoint", new Vector3(0, -2.6f, 0));
+            BoxCollider centreCollider = centre.gameObject.AddComponent<BoxCollider>();
+            centreCollider.isTrigger = true;
+            centreCollider.size = new Vector3(3, 0.1f, 1);
+            centre.gameObject.AddComponent<MixingModeCenterPointScript>();
 
             var marker = new GameObject("HitMarker");
             marker.transform.localScale = Vector3.one * 0.5f;
