@@ -155,7 +155,9 @@ namespace Host
         }
 
         // Three lines (x -1, 0, 1; 8 long) under the mode's parent, each with a trigger on its hitting zone; the hitting
-        // line at y -2, the buffer gate at the zone's top edge; a pool of markers kept away from the zones.
+        // line at y -2. A marker (0.5 high) touches a zone (0.1 high) within 0.3 of its middle; the buffer gate sits 0.15 above that, so a tap
+        // while a marker is between the gate and the zone is a miss, yet the marker after one in the zone (a beat, at
+        // least 0.75 units, behind) is still above the gate. A pool of markers kept away from the zones.
         private static void GigMixing()
         {
             MixingModeController mixing = Root<MixingModeController>();
@@ -166,7 +168,9 @@ namespace Host
                 lines[i] = Spot(parent, "Line0" + (i + 1), new Vector3(i - 1, 0, 0));
                 lines[i].gameObject.AddComponent<SpriteRenderer>().size = new Vector2(0.5f, 8);
                 Transform zone = Spot(lines[i], "HittingZone", new Vector3(0, -2, 0));
-                zone.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+                BoxCollider trigger = zone.gameObject.AddComponent<BoxCollider>();
+                trigger.isTrigger = true;
+                trigger.size = new Vector3(1, 0.1f, 1);
                 zone.gameObject.AddComponent<MixingHittingAreaTrigger>();
             }
 
@@ -182,7 +186,7 @@ namespace Host
 
             mixing.Set("_parentObject", parent.gameObject).Set("_line01", lines[0]).Set("_line02", lines[1]).Set("_line03", lines[2])
                 .Set("_hittingLineTransform", Spot(parent, "HittingLine", new Vector3(0, -2, 0)))
-                .Set("_bufferGateTransform", Spot(parent, "BufferGate", new Vector3(0, -1.5f, 0)))
+                .Set("_bufferGateTransform", Spot(parent, "BufferGate", new Vector3(0, -1.55f, 0)))
                 .Set("_markerPoolParent", Spot(mixing, "MarkerPool", new Vector3(0, 50, 0)))
                 .Set("_amountOfMarkersInPool", 30)
                 .Set("_markerPrefab", EngineHost.MakePrefab(marker))

@@ -118,14 +118,14 @@ public class MixingHitMarker : MonoBehaviour
             {
                 case Constants.LeftRight.Right:
                     if (Singleton<GameController>.Instance.RightPlayerSongState ==
-                        Constants.SongState.Ended)
+                        Constants.SongState.Empty)
                     {
                         ChangeMarkerFollowingSide();
                     }
                     break;
                 case Constants.LeftRight.Left:
                     if (Singleton<GameController>.Instance.LeftPlayerSongState ==
-                        Constants.SongState.Ended)
+                        Constants.SongState.Empty)
                     {
                         ChangeMarkerFollowingSide();
                     }
@@ -179,7 +179,7 @@ public class MixingHitMarker : MonoBehaviour
 
     private void DecreaseMultiplier()
     {
-        // Each MainPartStarted event removes one record length from the marker's offset.
+        // Each part the main player starts (SongStateChangedToMainPlayer) removes one record length from the marker's offset.
         _partMultiplier--;
     }
 
@@ -250,13 +250,13 @@ public class MixingHitMarker : MonoBehaviour
 
     private void StartListeningEvents()
     {
-        EventManager.StartListening(EventManager.Events.MainPartStarted,DecreaseMultiplier);
+        EventManager.StartListening(EventManager.Events.SongStateChangedToMainPlayer,DecreaseMultiplier);
         EventManager.StartListening(_eventToListen,MyLineHit);
     }
 
     private void StopListeningEvents()
     {
-        EventManager.StopListening(EventManager.Events.MainPartStarted,DecreaseMultiplier);
+        EventManager.StopListening(EventManager.Events.SongStateChangedToMainPlayer,DecreaseMultiplier);
         EventManager.StopListening(_eventToListen,MyLineHit);
     }
 }

@@ -80,9 +80,14 @@ namespace SonicBloom.Koreo.Players
             return Source.clip == null ? string.Empty : Source.clip.name;
         }
 
+        // A clip played to its end stays at its end until it is played again (the source itself is back at 0).
         public int GetSampleTimeForClip(string clipName)
         {
-            return Source.clip != null && Source.clip.name == clipName ? Source.timeSamples : 0;
+            if (Source.clip == null || Source.clip.name != clipName)
+            {
+                return 0;
+            }
+            return Source.Ended ? Source.clip.samples : Source.timeSamples;
         }
 
         internal int DelayedSampleTime()

@@ -16,12 +16,16 @@ namespace UnityEngine
         // Counts Play calls, so the Koreographer stand-in can tell a new playback from a jump.
         internal int PlayCount;
 
+        // Played to its clip's end (and back at 0), until played again or moved: the music player stand-in reports the end.
+        internal bool Ended;
+
         public AudioClip clip
         {
             get { return m_clip; }
             set
             {
                 m_clip = value;
+                Ended = false;
                 _playing = false;
                 _paused = false;
                 _position = 0;
@@ -44,7 +48,11 @@ namespace UnityEngine
         public int timeSamples
         {
             get { return (int)_position; }
-            set { _position = value; }
+            set
+            {
+                _position = value;
+                Ended = false;
+            }
         }
 
         // Plays from the current position (a source already playing starts over).
@@ -60,6 +68,7 @@ namespace UnityEngine
             }
             _playing = true;
             _paused = false;
+            Ended = false;
             PlayCount++;
         }
 
@@ -75,6 +84,7 @@ namespace UnityEngine
 
         public void Stop()
         {
+            Ended = false;
             _playing = false;
             _paused = false;
             _position = 0;
@@ -109,6 +119,7 @@ namespace UnityEngine
             {
                 _playing = false;
                 _position = 0;
+                Ended = true;
             }
         }
     }
