@@ -173,9 +173,9 @@ namespace Host
                 trigger.size = new Vector3(1, 0.1f, 1);
                 zone.gameObject.AddComponent<MixingHittingAreaTrigger>();
             }
-            // The centre point (tutorial: "marker in the middle"): a thin trigger across the lines just under the zones
-            // (touching none), which a marker's collider crosses while it is still in its zone.
-            Transform centre = Spot(parent, "CenterPoint", new Vector3(0, -2.6f, 0));
+            // The centre point (tutorial: "marker in the middle"): a thin trigger across the lines under the zones (touching
+            // none) that a marker reaches with its middle on the hitting line, still in its zone.
+            Transform centre = Spot(parent, "CenterPoint", new Vector3(0, -2.3f, 0));
             BoxCollider centreCollider = centre.gameObject.AddComponent<BoxCollider>();
             centreCollider.isTrigger = true;
             centreCollider.size = new Vector3(3, 0.1f, 1);

@@ -89,14 +89,14 @@ public class TutorialTests
         return true;
     }
 
-    // A tap on a line's deck (or the mixer for the middle line) for every marker in its hitting zone past the line.
+    // A tap on a line's deck (or the mixer for the middle line) for every marker in its hitting zone.
     private static bool TapMarkers(GameRun game)
     {
         bool tapped = false;
         foreach (MixingHitMarker marker in UnityEngine.Object.FindObjectsOfType<MixingHitMarker>())
         {
             float y = marker.transform.localPosition.y;
-            if (!marker.onLine || y > -1.9f || y < -2.5f) continue;
+            if (!marker.onLine || Math.Abs(y + 2) > 0.25f) continue;
             MixingModeController.Lines line = marker.MarkerValues.line;
             if (line == MixingModeController.Lines.Middle)
             {
