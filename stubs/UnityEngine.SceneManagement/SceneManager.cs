@@ -16,9 +16,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public int buildIndex { get { return m_index; } }
-        public bool IsValid() { return m_index >= 0; }
-        public bool isLoaded { get { return m_index == EngineHost.ActiveSceneIndex || m_index == -1; } }
-        public string name { get { return m_index < 0 ? "DontDestroyOnLoad" : "Scene" + m_index; } }
 
         public static bool operator ==(Scene a, Scene b) { return a.m_index == b.m_index; }
         public static bool operator !=(Scene a, Scene b) { return a.m_index != b.m_index; }
@@ -28,8 +25,6 @@ namespace UnityEngine.SceneManagement
 
     public static class SceneManager
     {
-        public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
-
         public static Scene GetActiveScene()
         {
             return new Scene(EngineHost.ActiveSceneIndex);
@@ -56,11 +51,6 @@ namespace UnityEngine.SceneManagement
             var op = new AsyncOperation();
             EngineHost.AfterNextFrame(() => EngineHost.LoadScene(buildIndex, op));
             return op;
-        }
-
-        internal static void RaiseLoaded(int buildIndex)
-        {
-            sceneLoaded?.Invoke(new Scene(buildIndex), LoadSceneMode.Single);
         }
     }
 }

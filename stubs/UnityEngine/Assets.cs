@@ -35,22 +35,7 @@ namespace UnityEngine
         }
     }
 
-    public class RenderTexture : Texture
-    {
-    }
-
     public class Sprite : Object
-    {
-        public Texture2D texture { get; private set; } = new Texture2D(4, 4);
-        public Rect rect { get { return new Rect(0f, 0f, texture.width, texture.height); } }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
-        {
-            return new Sprite { texture = texture, name = texture.name };
-        }
-    }
-
-    public class Mesh : Object
     {
     }
 
@@ -99,15 +84,6 @@ namespace UnityEngine
         }
     }
 
-    public class SphereCollider : Collider
-    {
-        public float radius { get; set; } = 0.5f;
-    }
-
-    public class MeshCollider : Collider
-    {
-    }
-
     public class Collider2D : Behaviour
     {
         public bool isTrigger { get; set; }
@@ -118,14 +94,8 @@ namespace UnityEngine
         public float radius { get; set; } = 0.5f;
     }
 
-    public class BoxCollider2D : Collider2D
-    {
-    }
-
     public class Rigidbody : Component
     {
-        public bool isKinematic { get; set; }
-        public bool useGravity { get; set; } = true;
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
         public float maxAngularVelocity { get; set; } = 7f;
@@ -150,9 +120,8 @@ namespace UnityEngine
             this.size = size;
         }
 
-        public Vector3 extents { get { return size / 2f; } }
-        public Vector3 min { get { return center - extents; } }
-        public Vector3 max { get { return center + extents; } }
+        public Vector3 min { get { return center - size / 2f; } }
+        public Vector3 max { get { return center + size / 2f; } }
 
         public bool Intersects(Bounds o)
         {

@@ -49,22 +49,11 @@ namespace UnityEngine
         }
     }
 
-    public sealed class TooltipAttribute : PropertyAttribute
-    {
-        public TooltipAttribute(string tooltip)
-        {
-        }
-    }
-
     public sealed class HideInInspector : Attribute
     {
     }
 
     public sealed class ExecuteInEditMode : Attribute
-    {
-    }
-
-    public sealed class DisallowMultipleComponent : Attribute
     {
     }
 

@@ -42,15 +42,12 @@ namespace UnityEngine
 
         public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
         public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
-        public bool TryGetComponent<T>(out T component) { return m_gameObject.TryGetComponent(out component); }
         public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return m_gameObject.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return m_gameObject.GetComponentInParent<T>(); }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) { return m_gameObject.GetComponentsInParent<T>(includeInactive); }
-        public void SendMessage(string methodName) { m_gameObject.SendMessage(methodName); }
     }
 
     public class Behaviour : Component
@@ -76,8 +73,6 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout { get; set; }
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (!m_gameObject.activeInHierarchy)
@@ -103,76 +98,6 @@ namespace UnityEngine
         public void StopAllCoroutines()
         {
             EngineHost.StopCoroutines(this);
-        }
-
-        public void Invoke(string methodName, float time)
-        {
-            StartCoroutine(InvokeLater(methodName, time, -1f));
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            StartCoroutine(InvokeLater(methodName, time, repeatRate));
-        }
-
-        public void CancelInvoke()
-        {
-            EngineHost.StopCoroutines(this, typeof(InvokeRoutine));
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            EngineHost.StopCoroutines(this, typeof(InvokeRoutine), methodName);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return EngineHost.HasCoroutine(this, typeof(InvokeRoutine), methodName);
-        }
-
-        private IEnumerator InvokeLater(string methodName, float time, float repeatRate)
-        {
-            return new InvokeRoutine(this, methodName, time, repeatRate);
-        }
-
-        internal sealed class InvokeRoutine : IEnumerator
-        {
-            private readonly MonoBehaviour m_owner;
-            internal readonly string MethodName;
-            private readonly float m_repeat;
-            private float m_due;
-            private bool m_first = true;
-
-            public InvokeRoutine(MonoBehaviour owner, string methodName, float time, float repeatRate)
-            {
-                m_owner = owner;
-                MethodName = methodName;
-                m_repeat = repeatRate;
-                m_due = Time.time + time;
-            }
-
-            public object Current
-            {
-                get { return null; }
-            }
-
-            public bool MoveNext()
-            {
-                if (m_first)
-                {
-                    m_first = false;
-                    return true;
-                }
-                if (Time.time + 1e-5f < m_due) return true;
-                EngineHost.SendMessage(m_owner, MethodName);
-                if (m_repeat < 0f) return false;
-                m_due += Mathf.Max(m_repeat, 1e-4f);
-                return true;
-            }
-
-            public void Reset()
-            {
-            }
         }
 
         public static void print(object message)

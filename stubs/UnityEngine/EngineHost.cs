@@ -27,10 +27,9 @@ namespace UnityEngine
         private static List<Component> s_pending;
         private static readonly HashSet<(object, string)> s_keepEmpty = new HashSet<(object, string)>();
 
-        public static readonly Dictionary<int, Action> SceneBuilders = new Dictionary<int, Action>();
+        internal static readonly Dictionary<int, Action> SceneBuilders = new Dictionary<int, Action>();
         public static readonly List<Exception> Exceptions = new List<Exception>();
         public static int ActiveSceneIndex { get; private set; }
-        public static float SceneLoadTime { get; private set; }
         public static bool QuitRequested { get; private set; }
 
         // Raised once a frame after the coroutines: tweens, audio, music events and agents advance here.
@@ -53,7 +52,6 @@ namespace UnityEngine
             OnFrame = null;
             QuitRequested = false;
             ActiveSceneIndex = 0;
-            SceneLoadTime = 0f;
             Time.time = Time.unscaledTime = 0f;
             Time.frameCount = 0;
             Time.timeScale = 1f;
@@ -81,11 +79,6 @@ namespace UnityEngine
             s_pending?.Add(c);
         }
 
-        public static IEnumerable<GameObject> LiveGameObjects()
-        {
-            return s_objects.Where(g => !g.m_destroyed && !IsAsset(g)).ToList();
-        }
-
         internal static bool IsAsset(GameObject go)
         {
             return go.transform.root.gameObject.m_isAsset;
@@ -94,7 +87,7 @@ namespace UnityEngine
         internal static IEnumerable<Object> FindObjects(Type type, bool includeInactive)
         {
             if (type == typeof(GameObject))
-                return LiveGameObjects().Where(g => includeInactive || g.activeInHierarchy).Cast<Object>().ToList();
+                return s_objects.Where(g => !g.m_destroyed && !IsAsset(g) && (includeInactive || g.activeInHierarchy)).Cast<Object>().ToList();
             return s_components.Where(c => !c.m_destroyed && type.IsInstanceOfType(c) && !IsAsset(c.gameObject)
                                            && (includeInactive || c.gameObject.activeInHierarchy)).Cast<Object>().ToList();
         }
@@ -277,21 +270,10 @@ namespace UnityEngine
                 if (c.Owner == owner && (c == co || (routine != null && c.Routine == routine))) End(c);
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, Type routineType = null, string method = null)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine c in s_coroutines.ToArray())
-            {
-                if (!ReferenceEquals(c.Owner, owner)) continue;
-                if (routineType != null && !routineType.IsInstanceOfType(c.Routine)) continue;
-                if (method != null && ((MonoBehaviour.InvokeRoutine)c.Routine).MethodName != method) continue;
-                End(c);
-            }
-        }
-
-        internal static bool HasCoroutine(MonoBehaviour owner, Type routineType, string method)
-        {
-            return s_coroutines.Any(c => ReferenceEquals(c.Owner, owner) && routineType.IsInstanceOfType(c.Routine)
-                                         && ((MonoBehaviour.InvokeRoutine)c.Routine).MethodName == method);
+                if (ReferenceEquals(c.Owner, owner)) End(c);
         }
 
         private static void End(Coroutine co)
@@ -526,13 +508,11 @@ namespace UnityEngine
                 DestroyNow(go);
             s_destroyQueue.RemoveAll(p => p.Key.m_destroyed);
             ActiveSceneIndex = index;
-            SceneLoadTime = Time.time;
             BuildFilled<object>(() =>
             {
                 if (SceneBuilders.TryGetValue(index, out Action builder)) builder();
                 return null;
             });
-            SceneManager.RaiseLoaded(index);
             if (op != null)
             {
                 op.progress = 0.9f;
@@ -684,7 +664,7 @@ namespace UnityEngine
 
         private static GameObject CopyHierarchy(GameObject source, Dictionary<Object, Object> map)
         {
-            var go = new GameObject(source.name) { tag = source.tag, layer = source.layer, m_activeSelf = source.m_activeSelf };
+            var go = new GameObject(source.name) { tag = source.tag, m_activeSelf = source.m_activeSelf };
             map[source] = go;
             Transform st = source.transform, t = go.transform;
             map[st] = t;
@@ -694,8 +674,6 @@ namespace UnityEngine
             var sr = (RectTransform)st;
             var r = (RectTransform)t;
             r.sizeDelta = sr.sizeDelta;
-            r.anchorMin = sr.anchorMin;
-            r.anchorMax = sr.anchorMax;
             r.pivot = sr.pivot;
             foreach (Component c in source.m_components.Skip(1).Where(c => !c.m_destroyed))
             {

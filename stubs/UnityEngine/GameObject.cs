@@ -38,7 +38,6 @@ namespace UnityEngine
         }
 
         public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
 
         public Scene scene
         {
@@ -110,12 +109,6 @@ namespace UnityEngine
             return (T)(object)GetComponent(typeof(T));
         }
 
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>()
         {
             return LiveComponents(typeof(T)).Cast<T>().ToArray();
@@ -151,7 +144,7 @@ namespace UnityEngine
             return GetComponentsInParent<T>(false).FirstOrDefault();
         }
 
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
+        private T[] GetComponentsInParent<T>(bool includeInactive)
         {
             var list = new List<T>();
             for (Transform t = transform; t != null; t = t.parent)
@@ -171,31 +164,6 @@ namespace UnityEngine
             {
                 foreach (GameObject g in child.gameObject.Descendants(includeInactive)) yield return g;
             }
-        }
-
-        public void SendMessage(string methodName)
-        {
-            foreach (Component c in m_components.ToArray()) EngineHost.SendMessage(c, methodName);
-        }
-
-        public static GameObject Find(string name)
-        {
-            return EngineHost.LiveGameObjects().FirstOrDefault(g => g.activeInHierarchy && (g.name == name || g.transform.Path() == name.TrimStart('/')));
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            return FindGameObjectsWithTag(tag).FirstOrDefault();
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return EngineHost.LiveGameObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
         }
     }
 }

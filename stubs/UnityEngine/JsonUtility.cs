@@ -17,11 +17,6 @@ namespace UnityEngine
             return JsonConvert.DeserializeObject<T>(json, s_settings);
         }
 
-        public static string ToJson(object obj)
-        {
-            return JsonConvert.SerializeObject(obj, s_settings);
-        }
-
         private sealed class FieldResolver : DefaultContractResolver
         {
             protected override List<MemberInfo> GetSerializableMembers(Type objectType)

@@ -9,12 +9,8 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
         public static float unscaledDeltaTime { get { return EngineHost.FrameLength; } }
         public static float deltaTime { get { return EngineHost.FrameLength * timeScale; } }
-        public static float smoothDeltaTime { get { return deltaTime; } }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return time - EngineHost.SceneLoadTime; } }
         public static int frameCount { get; internal set; }
     }
 
@@ -22,18 +18,12 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild { get { return true; } }
-
-        // Every line logged, for the host's and the tests' reading; exceptions are kept apart.
-        public static event Action<string, LogType> Logged;
-
         public static void Log(object message) { Write(message, LogType.Log); }
         public static void Log(object message, Object context) { Write(message, LogType.Log); }
         public static void LogWarning(object message) { Write(message, LogType.Warning); }
         public static void LogWarning(object message, Object context) { Write(message, LogType.Warning); }
         public static void LogError(object message) { Write(message, LogType.Error); }
         public static void LogError(object message, Object context) { Write(message, LogType.Error); }
-        public static void LogFormat(string format, params object[] args) { Write(string.Format(format, args), LogType.Log); }
 
         public static void LogException(Exception exception)
         {
@@ -46,29 +36,19 @@ namespace UnityEngine
             if (!condition) Write("Assertion failed", LogType.Assert);
         }
 
-        public static void DrawLine(Vector3 start, Vector3 end, Color color)
-        {
-        }
-
         private static void Write(object message, LogType type)
         {
             string text = (type == LogType.Log ? "" : type + ": ") + message;
             Console.Out.WriteLine(text);
-            Logged?.Invoke(text, type);
         }
     }
-
-    public enum RuntimePlatform { Android, IPhonePlayer, LinuxPlayer }
 
     public static class Application
     {
         public static string persistentDataPath { get; set; } = "save";
         public static string version { get; set; } = "1.0";
         public static int targetFrameRate { get; set; } = -1;
-        public static bool isEditor { get { return false; } }
         public static bool isPlaying { get; internal set; } = true;
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-        public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 
         public static void Quit()
         {
@@ -81,20 +61,11 @@ namespace UnityEngine
         }
     }
 
-    public enum SystemLanguage { English }
-
     public static class Screen
     {
         public static int width { get; set; } = 1080;
         public static int height { get; set; } = 1920;
         public static bool fullScreen { get; set; } = true;
-        public static float dpi { get { return 440f; } }
-        public static int sleepTimeout { get; set; }
-    }
-
-    public static class SleepTimeout
-    {
-        public const int NeverSleep = -1;
     }
 
     public enum KeyCode { None = 0, Escape = 27, Space = 32, UpArrow = 273, DownArrow = 274, Mouse0 = 323 }
@@ -107,13 +78,10 @@ namespace UnityEngine
         internal static readonly HashSet<KeyCode> Up = new HashSet<KeyCode>();
 
         public static Vector3 mousePosition { get; set; }
-        public static int touchCount { get { return 0; } }
 
         public static bool GetKey(KeyCode key) { return Held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return Down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return Up.Contains(key); }
-        public static bool GetMouseButton(int button) { return Held.Contains(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonDown(int button) { return Down.Contains(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return Up.Contains(KeyCode.Mouse0 + button); }
 
         // A key (or mouse button) pressed for the next frame and released on the frame after.
@@ -134,10 +102,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         private const float PixelsPerUnit = 100f;
-
-        public float fieldOfView { get; set; } = 60f;
-        public float orthographicSize { get; set; } = 5f;
-        public Color backgroundColor { get; set; }
 
         public static Camera main
         {

@@ -134,7 +134,7 @@ public class MixingTests
 
             game.Run("wait 1");
             game.Run(Drop(1, 1, 0));
-            GameObject mode = GameObject.Find("MixingMode");
+            GameObject mode = MixingModeController.Instance.transform.Find("MixingMode").gameObject;
             TapMarkersUntil(game, Beatmatched);
             RecordCommonScriptableObject record = MusicController.Instance.RightVinylPlayerRecordData.Record;
             Assert.All(Object.FindObjectsOfType<Dancer>().Where(d => d.DancerColor == record.RecordAndDancerColor),
