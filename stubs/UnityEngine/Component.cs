@@ -80,19 +80,9 @@ namespace UnityEngine
             return EngineHost.StartCoroutine(this, routine);
         }
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            return StartCoroutine((IEnumerator)EngineHost.FindMethod(GetType(), methodName, 0).Invoke(this, null));
-        }
-
         public void StopCoroutine(Coroutine routine)
         {
-            EngineHost.StopCoroutine(this, routine, null);
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            EngineHost.StopCoroutine(this, null, routine);
+            EngineHost.StopCoroutine(this, routine);
         }
 
         public void StopAllCoroutines()

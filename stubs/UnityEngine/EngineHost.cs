@@ -251,7 +251,7 @@ namespace UnityEngine
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            var co = new Coroutine { Owner = owner, Routine = routine };
+            var co = new Coroutine { Owner = owner };
             co.Stack.Push(routine);
             s_coroutines.Add(co);
             Step(co);
@@ -264,10 +264,9 @@ namespace UnityEngine
             StartCoroutine(null, routine);
         }
 
-        internal static void StopCoroutine(MonoBehaviour owner, Coroutine co, IEnumerator routine)
+        internal static void StopCoroutine(MonoBehaviour owner, Coroutine co)
         {
-            foreach (Coroutine c in s_coroutines.ToArray())
-                if (c.Owner == owner && (c == co || (routine != null && c.Routine == routine))) End(c);
+            if (co != null && ReferenceEquals(co.Owner, owner)) End(co);
         }
 
         internal static void StopCoroutines(MonoBehaviour owner)
