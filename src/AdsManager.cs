@@ -218,9 +218,9 @@ public class AdsManager : Singleton<AdsManager>
             case ShowResult.Failed:
                 break;
             case ShowResult.Finished:
-                // Doubles the value passed to ShowVideoAdToDoubleCash; for example, 150 pays 300.
-                // The field starts at -1, so calling this before it is set would pay -2.
-                GameDataHandler.Instance.AcquireCash(_cashToDouble * 2);
+                // Pays the value passed to ShowVideoAdToDoubleCash once more, so the club's 150 becomes 300.
+                // The field starts at -1, so calling this before it is set would pay -1.
+                GameDataHandler.Instance.AcquireCash(_cashToDouble);
                 // Runs only when the ad finishes, after the cash has been added.
                 _actionWhenFinished?.Invoke();
                 break;

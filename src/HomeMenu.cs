@@ -64,8 +64,8 @@ public class HomeMenu : SimpleMenu<HomeMenu>
 		// until none are left.
 		Queue<RecordCommonScriptableObject> recordQueue = new Queue<RecordCommonScriptableObject>(collection);
 
-		// The count covers records not in a bag, compared with every record in the bank.
-		_collectedAmountText.text = "Collected " + recordQueue.Count + "/" + RecordBank.Instance.GetRecords().Length;
+		// The count covers every owned record, compared with every record in the bank.
+		_collectedAmountText.text = "Collected " + GameDataHandler.Instance.OwnedRecords().Count + "/" + RecordBank.Instance.GetRecords().Length;
 
 		if (_collectionPages.Count > 0)
 		{

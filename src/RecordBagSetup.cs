@@ -123,8 +123,8 @@ public class RecordBagSetup : Singleton<RecordBagSetup>
     }
 
     /// <summary>
-    /// Fills the first empty slot, searching bag by bag. Nothing is saved here, and if every slot
-    /// is full the record is dropped.
+    /// Fills the first empty slot, searching bag by bag, and saves the bags. If every slot is full
+    /// the record is dropped.
     /// </summary>
     public void AddToBagIfSpace(RecordCommonScriptableObject record)
     {
@@ -136,6 +136,7 @@ public class RecordBagSetup : Singleton<RecordBagSetup>
                     continue;
 
                 recordArray[i] = record;
+                GameDataHandler.Instance.SaveRecordBags(_recordBags);
                 return;
             }
         }

@@ -110,9 +110,7 @@ public class UpgradeHandler : Singleton<UpgradeHandler>
         
         foreach (var data in upgradeDatas)
         {
-            // Max level is not checked here, so maxed records that have enough copies are still
-            // counted.
-            if (data.OwnedCopies >= _requiredCopiesToUp[data.Level]){ amount++;}
+            if (data.Level < GetMaxLevel(Singleton<RecordBank>.Instance.GetRecordByID(data.RecordID)) && data.OwnedCopies >= _requiredCopiesToUp[data.Level]){ amount++;}
         }
 
         return amount;

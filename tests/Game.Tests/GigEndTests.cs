@@ -178,7 +178,7 @@ public class GigEndTests
     }
 
     [Fact]
-    public void J24_TheAdOfferAfterTheResultsPaysTheFeeTwiceMoreWithTheAdAndReturnsToTheHub()
+    public void J24_TheAdOfferAfterTheResultsPaysTheFeeOnceMoreWithTheAdAndReturnsToTheHub()
     {
         using (var game = new GameRun())
         {
@@ -195,7 +195,7 @@ public class GigEndTests
             Assert.Contains("labelText: " + total * 2, screen);
             game.Run("GigEndingMenu.DoubleCashWithAd", "wait 4");
             Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
-            Assert.Equal(cash + 2 * total, GameDataHandler.Instance.PlayerData.Cash);
+            Assert.Equal(cash + total, GameDataHandler.Instance.PlayerData.Cash);
         }
     }
 

@@ -17,7 +17,7 @@ public class HomeTests
                 "GameDataHandler.AcquireRecord 9", "GameDataHandler.AcquireRecord 10", "GameDataHandler.AcquireRecord 11",
                 "RecordBagSetup.RemoveRecord 0 0", "RecordBagSetup.RemoveRecord 0 1", "MapMenu.HomeClicked", "wait 0.1");
             string screen = game.Screen();
-            Assert.Contains("HomeMenu(Clone)/_collectedAmountText: Collected 5/11", screen);
+            Assert.Contains("HomeMenu(Clone)/_collectedAmountText: Collected 11/11", screen);
             Assert.Contains("_sortingButtonText: By Rarity", screen);
             Assert.Equal(new[] { 4, 1 }, Object.FindObjectsOfType<CollectionPageScript>()
                 .Select(p => p.GetComponentsInChildren<CollectionItemScript>().Length));
@@ -49,9 +49,12 @@ public class HomeTests
     {
         using (var game = new GameRun())
         {
-            // Both bags full ([1,2,3,4], [7,5,6,8]); 9 waits in the collection.
+            // Both bags full ([1,2,3,4], [7,5,6,8]) and kept over a relaunch; 9 waits in the collection.
             game.Run("wait 12", "NameChangeMenu.ExitMenu", "GameDataHandler.AcquireRecord 6", "GameDataHandler.AcquireRecord 8",
-                "GameDataHandler.AcquireRecord 9", "MapMenu.HomeClicked", "wait 0.1");
+                "GameDataHandler.AcquireRecord 9", "quit");
+            game.Start();
+            game.Run("wait 12", "MapMenu.HomeClicked", "wait 0.1");
+            Assert.Equal(new[] { 7, 5, 6, 8 }, RecordBagSetup.Instance.GetRecordBags()[1].Select(r => r.RecordID));
             Tap(game, Object.FindObjectsOfType<CollectionItemScript>().Single(i => !i.InBag));
             string screen = game.Screen();
             Assert.Contains("ActiveRecord/_parent/_artistNameText: Artist G", screen);
@@ -73,7 +76,7 @@ public class HomeTests
             Tap(game, Slot(0, 0));
             game.Run("BagActiveRecordHandler.RemoveButtonClicked", "wait 0.1");
             Assert.Contains("[-1,2,3,4]", Bags(game));
-            Assert.Contains("Collected 3/11", game.Screen());
+            Assert.Contains("Collected 9/11", game.Screen());
             Assert.Null(Slot(0, 0).Record);
         }
     }
@@ -148,7 +151,7 @@ public class HomeTests
     }
 
     [Fact]
-    public void MaxLevelIsTheRarityLevelCountLessOneAndStopsUpgradesThoughCopiesStillCount()
+    public void MaxLevelIsTheRarityLevelCountLessOneAndStopsUpgradesAndTheUpgradeableCount()
     {
         using (var game = new GameRun())
         {
@@ -167,7 +170,7 @@ public class HomeTests
             Assert.False(upgrades.UpgradeRecord(maxed));
             Assert.Equal(1, maxed.UpgradeData.Level);
             Assert.Equal(8, maxed.UpgradeData.OwnedCopies);
-            Assert.Equal(1, upgrades.GetAmountOfUpgradeableRecords());
+            Assert.Equal(0, upgrades.GetAmountOfUpgradeableRecords());
         }
     }
 
