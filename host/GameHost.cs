@@ -194,7 +194,7 @@ namespace Host
         private static string ScreenButton(Component c)
         {
             if (!(c is UnityEngine.UI.Button b)) return null;
-            return b.interactable ? "" : " (off)";
+            return b.isActiveAndEnabled && b.interactable ? "" : " (off)";
         }
     }
 }

@@ -52,7 +52,7 @@ namespace Host
             Child<Button>(clubMenu, "BackButton").onClick.AddListener(clubMenu.OnBackPressed);
 
             // The promo package: its opening animation is not played, so it can be closed at once.
-            PromoPackageMenu promo = MenuPrefab<PromoPackageMenu>(menus, true);
+            PromoPackageMenu promo = MenuPrefab<PromoPackageMenu>(menus, false);
             var shown = Child<SimpleBoolScript>(promo, "_simpleBoolScript");
             shown.Enabled = true;
             promo.Set("_simpleBoolScript", shown)

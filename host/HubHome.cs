@@ -1,5 +1,5 @@
-// The hub's home: the collection in pages, two record bags, the picked record's popup, the record info menu and the
-// map's badge counting the records ready to upgrade.
+// The hub's home: the collection in pages, two record bags, the picked record's popup, the hidden debug sequence,
+// the record info menu and the map's badge counting the records ready to upgrade.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -32,6 +32,18 @@ namespace Host
                 .Set("_sortingButtonText", Child<Text>(sorting, "_sortingButtonText"))
                 .Set("_activeRecordHandler", ActiveRecordPopup(home))
                 .Set("DebugDialog", Hidden(home, "DebugDialog"));
+
+            // The hidden button sequence that opens the debug prompt.
+            var enabler = Child<DebugEnabler>(home, "DebugEnabler");
+            var left = Child<Button>(enabler, "SecretLeft");
+            var right = Child<Button>(enabler, "SecretRight");
+            foreach (var button in new[] { left, right })
+            {
+                button.onClick.AddListener(() => enabler.OnButtonClick(button));
+            }
+            enabler.Set("_buttonsSequence", new List<Button> { left, left, right, left });
+            enabler.MethodsToRunOnSuccess = new UnityEngine.Events.UnityEvent();
+            enabler.MethodsToRunOnSuccess.AddListener(home.OpenDebugPromptDialog);
 
             InfoMenu info = MenuPrefab<InfoMenu>(menus, false);
             Button upgrade = Child<Button>(info, "_upgradeButton");

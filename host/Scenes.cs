@@ -65,7 +65,6 @@ namespace Host
             Root<TextDataUpdater>();
             Root<DialogHandler>();
             Root<AdDroneHandler>().Set("_waitSecondsMin", 20).Set("_waitSecondsMax", 40).Set("_flightSeconds", 15);
-            Root<DebugEnabler>();
 
             MenuManager menus = Root<MenuManager>();
             var map = new GameObject("MapMenu").AddComponent<MapMenu>();

@@ -104,9 +104,10 @@ public class ClubsTests
             Assert.Equal(copies + 2, OwnedCopies());
             Assert.True(DateTime.Now - GameDataHandler.Instance.GetPromoPackageOpened() < TimeSpan.FromMinutes(1));
 
-            game.Run("PromoPackageMenu.OnClickCloseButton", "wait 18");
+            game.Run("PromoPackageMenu.OnClickCloseButton", "wait 0.1");
             screen = game.Screen();
             Assert.DoesNotContain("PromoPackageMenu", screen);
+            Assert.Contains("_packageButton (off)", screen);
             Assert.Contains("_packageArrivalText: Arrives in: / 15h 59min", screen);
         }
     }
