@@ -20,7 +20,7 @@ namespace Host
             hand.transform.SetParent(controller.transform, false);
             RawImage handImage = hand.AddComponent<RawImage>();
             Animator handAnimator = hand.AddComponent<Animator>();
-            Child<HighlightScript>(controller, "Highlight").Set("IsPersistant", true).Set("_hand", handImage).Set("_handAnimator", handAnimator);
+            Child<HighlightScript>(controller, "Highlight").Set("IsPersistant", true).Set("_hand", handImage);
 
             GameObject map = TutorialPart(controller, "Map");
             var mapContent = new GameObject("MapContent").AddComponent<RectTransform>();

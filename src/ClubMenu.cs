@@ -16,11 +16,6 @@ public class ClubMenu : Menu<ClubMenu>
         Instance.SetupClub(club);
     }
 
-    public static void Hide()
-    {
-        Close();
-    }
-
     private void SetupClub(Constants.Clubs club)
     {
         var clubId = (int) club;

@@ -20,7 +20,6 @@ public class CollectionItemScript : MonoBehaviour
     /// </summary>
     public Constants.UpgradeableRecord Record
     {
-        get { return _record; }
         set
         {
             _record = value;

@@ -94,7 +94,6 @@ public static class Constants
         Intro,
         Main,
         Outro,
-        Ended,
         Inactive
     }
 

@@ -8,7 +8,6 @@ public class HighlightScript : Singleton<HighlightScript>
 {
     [SerializeField] private RectTransform _highlightBox;
     [SerializeField] private RawImage _hand;
-    [SerializeField] private Animator _handAnimator;
 
     public void ShowHighlight(Vector2 position, Vector2 size)
     {
@@ -30,7 +29,10 @@ public class HighlightScript : Singleton<HighlightScript>
         _hand.gameObject.SetActive(true);
         _hand.rectTransform.localPosition = position;
         _hand.rectTransform.localRotation = Quaternion.Euler(0f, 0f, angle);
-        _handAnimator.Play(withClickAnimation ? "HandClickAnim" : "HandPointAnim", -1, 0f);
+        if (withClickAnimation)
+            Singleton<TutorialController>.Instance.PlayHandClick();
+        else
+            Singleton<TutorialController>.Instance.PointWithHand();
 
         return _hand;
     }

@@ -30,12 +30,6 @@ namespace GameServer
         // each user's best score per gig and club, in the order first posted
         private static readonly List<Score> s_scores = new List<Score>();
 
-        /// <summary>The users' nicks as set by updateUser.</summary>
-        public static IEnumerable<string> Nicks
-        {
-            get { return s_nicks.Values; }
-        }
-
         /// <summary>
         /// Starts the server empty and makes WWW send it the requests for the game's server address; any other
         /// address fails as on a closed network.

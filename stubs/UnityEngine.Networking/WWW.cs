@@ -19,11 +19,6 @@ namespace UnityEngine
             EngineHost.StartRoutine(Request());
         }
 
-        public string url
-        {
-            get { return m_url; }
-        }
-
         public string text { get; private set; }
 
         public string error { get; private set; }

@@ -89,10 +89,5 @@ namespace UnityEngine
         {
             EngineHost.StopCoroutines(this);
         }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
     }
 }

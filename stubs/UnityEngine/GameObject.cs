@@ -44,11 +44,6 @@ namespace UnityEngine
             get { return new Scene(m_keepOnLoad ? -1 : m_sceneIndex); }
         }
 
-        public bool activeSelf
-        {
-            get { return m_activeSelf; }
-        }
-
         public bool activeInHierarchy
         {
             get

@@ -31,11 +31,6 @@ namespace UnityEngine
             Write(exception.ToString(), LogType.Exception);
         }
 
-        public static void Assert(bool condition)
-        {
-            if (!condition) Write("Assertion failed", LogType.Assert);
-        }
-
         private static void Write(object message, LogType type)
         {
             string text = (type == LogType.Log ? "" : type + ": ") + message;

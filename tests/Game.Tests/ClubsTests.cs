@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Newtonsoft.Json;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static GameRun;
 
 public class ClubsTests
 {
@@ -13,11 +13,6 @@ public class ClubsTests
     private static void WriteSave(GameRun game, string key, object value)
     {
         File.WriteAllText(Path.Combine(game.SaveDir, key + ".json"), JsonConvert.SerializeObject(value));
-    }
-
-    private static GigSetupSciptableObject Gig(string name)
-    {
-        return GigSetupHandler.Instance.Gigs.First(g => g.GigName == name);
     }
 
     private static int OwnedCopies()
@@ -154,8 +149,7 @@ public class ClubsTests
             Assert.False(data.QueryUnlocked(timed));
             Assert.InRange(data.GetTimerTimeSpan(timed), TimeSpan.Zero, TimeSpan.FromMinutes(1));
 
-            var timers = (List<UnlockTimerData>)typeof(GameDataHandler)
-                .GetField("_unlockTimerDatas", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(data);
+            var timers = (List<UnlockTimerData>)Field(data, "_unlockTimerDatas");
             UnlockTimerData timer = Assert.Single(timers);
             timer.UnlockStarted = DateTime.Now.AddMinutes(-119);
             Assert.False(data.QueryUnlocked(timed));

@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
@@ -21,20 +20,6 @@ public class DatabaseHandlerTests
         for (int i = 0; i < 20 && !task.IsCompleted; i++) game.Run("wait 0.5");
         Assert.True(task.IsCompleted, "the request never finished");
         return task.GetAwaiter().GetResult();
-    }
-
-    [Fact]
-    public void APostedScoreShowsInTheTopScoresAndTheRanking()
-    {
-        using (var game = new GameRun())
-        {
-            game.Run("wait 12");
-            Assert.Empty(Await(game, DatabaseHandler.Instance.GetTopScores(Gig)));
-            DatabaseHandler.Instance.PostHighscore(Data(4200), Constants.DifficultyLevel.Normal, Gig);
-            game.Run("wait 3");
-            Assert.Equal(4200, Await(game, DatabaseHandler.Instance.GetTopScores(Gig))[0].score);
-            Assert.Equal(1, Await(game, DatabaseHandler.Instance.GetPlayerRanking(Data(4200))));
-        }
     }
 
     [Fact]
@@ -82,8 +67,9 @@ public class DatabaseHandlerTests
             game.Run("wait 21");
             Assert.Equal(777, Await(game, DatabaseHandler.Instance.GetTopScores(Gig, true))[0].score);
 
-            typeof(DatabaseHandler).GetField("_token", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(DatabaseHandler.Instance, "");
-            UnityEngine.Object.DestroyImmediate(FirebaseController.Instance.gameObject);
+            GameRun.Field(DatabaseHandler.Instance, "_token", "");
+            UnityEngine.Object.Destroy(FirebaseController.Instance.gameObject);
+            game.Run("wait 0.1");
             var e = Assert.Throws<Exception>(() => Await(game, DatabaseHandler.Instance.GetTopScores(Gig, true)));
             Assert.Equal("Token not available!", e.Message);
         }

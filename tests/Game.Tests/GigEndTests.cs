@@ -1,25 +1,16 @@
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static GameRun;
 
 public class GigEndTests
 {
     private const int GigSeconds = 20;
 
     // The first record of bag 0 dropped on the left deck: the gig's timer starts.
-    private static readonly string[] PlayARecord =
-    {
-        "Input.Press Mouse0", "wait 0.02", "RecordBag#0.OnMouseOver",
-        "VinylHandler#0.OnMouseDown", "VinylHandler#0.OnMouseDrag", "VinylPlayerHandler#0.OnMouseEnter", "VinylHandler#0.OnMouseUp"
-    };
-
-    private static GigSetupSciptableObject Gig(string name)
-    {
-        return GigSetupHandler.Instance.Gigs.First(g => g.GigName == name);
-    }
+    private static readonly string[] PlayARecord = Drop(0, 0);
 
     // A club gig picked in the hub (shortened), then the gig scene.
     private static GigSetupSciptableObject StartGig(GameRun game, string name, Constants.DifficultyLevel difficulty)
@@ -32,15 +23,10 @@ public class GigEndTests
         return gig;
     }
 
-    private static object Field(object target, string name)
-    {
-        return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
-    }
-
     // Stars the club gig's table gives a score, as the results should show them on this difficulty (cap 3/4/5).
     private static int ExpectedStars(GigSetupSciptableObject gig, int score, int cap)
     {
-        return Mathf.Min(cap, Enumerable.Range(1, 5).Count(i => score >= gig.StarRequirements[i]));
+        return System.Math.Min(cap, Enumerable.Range(1, 5).Count(i => score >= gig.StarRequirements[i]));
     }
 
     private const string Api = "https://api.game-server.example/api/";
@@ -102,7 +88,7 @@ public class GigEndTests
             Assert.Contains("[button] MenuManager/GigEndingMenu(Clone)/ContinueButton", screen);
             SmileysHandler smileys = Object.FindObjectOfType<SmileysHandler>();
             Image[] images = (Image[])Field(smileys, "_smileys");
-            Assert.Equal(3, images.Count(i => i.gameObject.activeSelf));
+            Assert.Equal(3, images.Count(i => i.gameObject.activeInHierarchy));
             Assert.Equal(stars, images.Count(i => i.sprite == (Sprite)Field(smileys, "_fullSmiley")));
             Assert.Equal(3, SceneManager.GetActiveScene().buildIndex);
 
@@ -232,7 +218,7 @@ public class GigEndTests
             var levels = new[] { Constants.DifficultyLevel.Easy, Constants.DifficultyLevel.Normal, Constants.DifficultyLevel.Hard };
             for (int d = 0; d < 3; d++)
             {
-                typeof(GigInitials).GetField("_difficultyLevel", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(GigInitials.Instance, levels[d]);
+                Field(GigInitials.Instance, "_difficultyLevel", levels[d]);
                 Assert.Equal(expected[d], scores.Select(s => int.Parse(game.Run("GameController.GetStars " + s))));
             }
         }

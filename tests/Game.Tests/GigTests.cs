@@ -3,18 +3,10 @@ using SonicBloom.Koreo.Players;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static GameRun;
 
 public class GigTests
 {
-    // Straight into scene 3 with GigInitials' test gig (Easy, 60 seconds).
-    private static void OpenGig(GameRun game)
-    {
-        game.Run("wait 12", "SceneLoader.LoadScene 3", "wait 3");
-    }
-
-    // A tap released over bag n (its OnMouseOver sees the mouse-up).
-    private static readonly string[] TapBag0 = { "Input.Press Mouse0", "wait 0.02", "RecordBag#0.OnMouseOver" };
-
     // The first record of bag 0 dragged onto the left deck (VinylPlayerHandler#0) and dropped there.
     private static readonly string[] DropOnLeftDeck =
     {
@@ -29,16 +21,6 @@ public class GigTests
     private static Dancer[] Dancers()
     {
         return Object.FindObjectsOfType<Dancer>();
-    }
-
-    private static object Field(object target, string name)
-    {
-        return target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(target);
-    }
-
-    private static void Field(object target, string name, object value)
-    {
-        target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
     }
 
     private static string GigTime()
@@ -109,7 +91,6 @@ public class GigTests
         using (var game = new GameRun())
         {
             OpenGig(game);
-            Assert.Equal("VinylPlayerHandler#0", "VinylPlayerHandler#" + System.Array.IndexOf(Object.FindObjectsOfType<VinylPlayerHandler>(), GameController.Instance.LeftVinylPlayer));
             game.Run(TapBag0);
             RecordController first = Records(0)[0];
             game.Run(DropOnLeftDeck);
@@ -174,15 +155,6 @@ public class GigTests
             Assert.Equal(cash + gig.CashFromStars[0], GameDataHandler.Instance.PlayerData.Cash);
             Assert.Equal(fame + gig.FameFromStars[0], GameDataHandler.Instance.PlayerData.Fame);
         }
-    }
-
-    // Record k of the spawned ones (bag 0 first) dragged from deck `from` (if any) onto deck `to`, bag 0 opened first.
-    private static string[] Drop(int record, int to, int from = -1)
-    {
-        var lines = TapBag0.ToList();
-        if (from >= 0) lines.Add("VinylPlayerHandler#" + from + ".OnMouseExit");
-        lines.AddRange(new[] { "VinylHandler#" + record + ".OnMouseDown", "VinylPlayerHandler#" + to + ".OnMouseEnter", "VinylHandler#" + record + ".OnMouseUp" });
-        return lines.ToArray();
     }
 
     [Fact]

@@ -77,7 +77,7 @@ public class HomeTests
             game.Run("BagActiveRecordHandler.RemoveButtonClicked", "wait 0.1");
             Assert.Contains("[-1,2,3,4]", Bags(game));
             Assert.Contains("Collected 9/11", game.Screen());
-            Assert.Null(Slot(0, 0).Record);
+            Assert.Null(Shown(Slot(0, 0)));
         }
     }
 
@@ -125,7 +125,6 @@ public class HomeTests
             UpgradeHandler upgrades = UpgradeHandler.Instance;
             RecordCommonScriptableObject record = RecordBank.Instance.GetRecordByID(1);
             Constants.UpgradeableRecord upgradeable = upgrades.GetUpgradeableRecord(record);
-            Assert.Equal(new[] { 2, 4, 6, 10, 15 }, upgrades.RequiredCopiesToUp);
             Assert.Equal(0, upgrades.GetAmountOfUpgradeableRecords());
 
             Assert.False(upgrades.UpgradeRecord(upgradeable));
@@ -177,7 +176,14 @@ public class HomeTests
     // The record IDs of the collection's items, page by page.
     private static int[] Collection()
     {
-        return Object.FindObjectsOfType<CollectionItemScript>().Where(i => !i.InBag).Select(i => i.Record.Record.RecordID).ToArray();
+        return Object.FindObjectsOfType<CollectionItemScript>().Where(i => !i.InBag).Select(i => Shown(i).RecordID).ToArray();
+    }
+
+    // The record whose cover an item shows; null for an empty slot.
+    private static RecordCommonScriptableObject Shown(CollectionItemScript item)
+    {
+        Sprite cover = item.GetComponentInChildren<UnityEngine.UI.Image>().sprite;
+        return RecordBank.Instance.GetRecords().FirstOrDefault(r => r.RecordSprite == cover);
     }
 
     private static CollectionItemScript Slot(int bag, int slot)

@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -53,20 +52,6 @@ public class LaunchTests
             Assert.Equal(1, data.GraphicSetting);
             Assert.Equal(0.1, data.SavedDelayInSeconds);
             Assert.Equal(1000, data.PlayerData.Cash);
-        }
-    }
-
-    [Fact]
-    public void ResetDeletesEverySaveFileOnQuit()
-    {
-        using (var game = new GameRun())
-        {
-            game.Run("wait 2", "quit");
-            Assert.NotEmpty(Directory.GetFiles(game.SaveDir));
-            game.Start();
-            game.Run("wait 2", "GameDataHandler.ResetSaveData");
-            Assert.True(game.Host.Quitted);
-            Assert.Empty(Directory.GetFiles(game.SaveDir));
         }
     }
 

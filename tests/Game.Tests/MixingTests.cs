@@ -2,26 +2,13 @@ using System.Linq;
 using SonicBloom.Koreo;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 using Lines = MixingModeController.Lines;
 
 public class MixingTests
 {
     // Test gig (Easy): 4 hits needed; a part is 16 beats at 120 BPM; markers move one line unit a beat; hitting line at -2.
     private const float Zone = 0.25f;
-
-    private static void OpenGig(GameRun game)
-    {
-        game.Run("wait 12", "SceneLoader.LoadScene 3", "wait 3");
-    }
-
-    // Record k of the spawned ones (bag 0 first) dragged from deck `from` (if any) onto deck `to`, bag 0 opened first.
-    private static string[] Drop(int record, int to, int from = -1)
-    {
-        var lines = new System.Collections.Generic.List<string> { "Input.Press Mouse0", "wait 0.02", "RecordBag#0.OnMouseOver" };
-        if (from >= 0) lines.Add("VinylPlayerHandler#" + from + ".OnMouseExit");
-        lines.AddRange(new[] { "VinylHandler#" + record + ".OnMouseDown", "VinylPlayerHandler#" + to + ".OnMouseEnter", "VinylHandler#" + record + ".OnMouseUp" });
-        return lines.ToArray();
-    }
 
     // The first record on the left deck, two seconds later the second on the right: mixing mode starts.
     private static void StartMixing(GameRun game)
@@ -126,7 +113,7 @@ public class MixingTests
         {
             OpenGig(game);
             GameController gc = GameController.Instance;
-            Transform knob = (Transform)typeof(CrossFaderHandler).GetField("_knob", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(CrossFaderHandler.Instance);
+            Transform knob = (Transform)Field(CrossFaderHandler.Instance, "_knob");
             game.Run(Drop(0, 0));
             game.Run("wait 1", "MixerObjectHandler.OnSelect", "wait 1");
             Assert.Equal(Constants.CrossFaderState.Left, gc.CrossFaderState);
@@ -154,7 +141,7 @@ public class MixingTests
             Assert.Equal(1f, knob.localPosition.x, 3);
             Assert.False(MixingModeController.Instance.MixingModeOn);
             Assert.Empty(Markers());
-            Assert.False(mode.activeSelf);
+            Assert.False(mode.activeInHierarchy);
         }
     }
 

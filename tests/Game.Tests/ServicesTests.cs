@@ -36,15 +36,15 @@ public class ServicesTests
             Assert.Equal(2, GameDataHandler.Instance.NameChangesLeft);
             Assert.Contains("NameChangeMenu(Clone)", game.Screen());
 
-            game.Run("TMP_InputField.set_text Neo", "NameChangeMenu.ConfirmButtonClicked", "wait 3");
+            string printed = game.Printed("TMP_InputField.set_text Neo", "NameChangeMenu.ConfirmButtonClicked", "wait 3");
             Assert.Equal("Neo", GameDataHandler.Instance.PlayerData.Name);
             Assert.Equal(1, GameDataHandler.Instance.NameChangesLeft);
-            Assert.Contains("Neo", LeaderboardServer.Nicks);
+            Assert.Contains("UpdateUser success: {\"nick\":\"Neo\"}", printed);
 
-            game.Run("SettingsMenu.Show", "wait 1", "SettingsMenu.OnNameChangeButtonPressed", "wait 1",
+            printed = game.Printed("SettingsMenu.Show", "wait 1", "SettingsMenu.OnNameChangeButtonPressed", "wait 1",
                 "TMP_InputField.set_text Trinity", "NameChangeMenu.ConfirmButtonClicked", "wait 3");
             Assert.Equal(0, GameDataHandler.Instance.NameChangesLeft);
-            Assert.Contains("Trinity", LeaderboardServer.Nicks);
+            Assert.Contains("UpdateUser success: {\"nick\":\"Trinity\"}", printed);
             Assert.Contains("nameChangeButton (off)", game.Screen());
             Assert.Contains("\"Name\": \"Trinity\"", game.Saved("PlayerData"));
         }

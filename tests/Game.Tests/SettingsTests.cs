@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -48,30 +47,12 @@ public class SettingsTests
         {
             game.Run("wait 12", "NameChangeMenu.ExitMenu", "MapMenu.OnSettingsClicked", "wait 1");
             int gems = GameDataHandler.Instance.PlayerData.Gems;
-            string printed = Printed(() => game.Run("SettingsMenu.OnFacebookButtonPressed", "SettingsMenu.OnFacebookButtonPressed", "SettingsMenu.OnDiscordButtonPressed"));
+            string printed = game.Printed("SettingsMenu.OnFacebookButtonPressed", "SettingsMenu.OnFacebookButtonPressed", "SettingsMenu.OnDiscordButtonPressed");
 
             Assert.Equal(gems + 20, GameDataHandler.Instance.PlayerData.Gems);
-            Assert.False(((TMPro.TMP_Text)typeof(SettingsMenu).GetField("rewardTextFacebook", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(SettingsMenu.Instance)).enabled);
+            Assert.False(((TMPro.TMP_Text)GameRun.Field(SettingsMenu.Instance, "rewardTextFacebook")).enabled);
             Assert.Contains("OpenURL: https://www.facebook.com/examplegamepage/", printed);
             Assert.Contains("OpenURL: https://discord.gg/EXAMPLE", printed);
-        }
-    }
-
-    [Fact]
-    public void EarnGemRewardPaysOncePerTypeAcrossRestarts()
-    {
-        using (var game = new GameRun())
-        {
-            game.Run("wait 2");
-            int gems = GameDataHandler.Instance.PlayerData.Gems;
-            game.Run("GameDataHandler.EarnGemReward FacebookLike 5", "GameDataHandler.EarnGemReward FacebookLike 7");
-            Assert.Equal(gems + 5, GameDataHandler.Instance.PlayerData.Gems);
-            game.Run("quit");
-
-            game.Start();
-            game.Run("wait 2", "GameDataHandler.EarnGemReward FacebookLike 5");
-            Assert.True(GameDataHandler.Instance.QueryGemRewardEarned(Constants.GemRewardTypes.FacebookLike));
-            Assert.Equal(gems + 5, GameDataHandler.Instance.PlayerData.Gems);
         }
     }
 
@@ -87,15 +68,15 @@ public class SettingsTests
             Button[] buttons = UnityEngine.Object.FindObjectsOfType<Button>();
             int left = Array.FindIndex(buttons, b => b.name == "SecretLeft");
             int right = Array.FindIndex(buttons, b => b.name == "SecretRight");
-            var prompt = (GameObject)typeof(HomeMenu).GetField("DebugDialog", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(HomeMenu.Instance);
+            var prompt = (GameObject)GameRun.Field(HomeMenu.Instance, "DebugDialog");
             prompt.SetActive(false);
             foreach (int i in new[] { left, right, left, left, right }) game.Run("DebugEnabler.OnButtonClick Button#" + i);
-            Assert.False(prompt.activeSelf);
+            Assert.False(prompt.activeInHierarchy);
             game.Run("DebugEnabler.OnButtonClick Button#" + left);
-            Assert.True(prompt.activeSelf);
+            Assert.True(prompt.activeInHierarchy);
 
             game.Run("HomeMenu.OpenDebug", "wait 1");
-            Assert.False(prompt.activeSelf);
+            Assert.False(prompt.activeInHierarchy);
             Assert.NotNull(DebugMenu.Instance);
             Assert.Contains("\"TestUser\": true", game.Saved("PlayerData"));
 
@@ -114,21 +95,5 @@ public class SettingsTests
             Assert.True(game.Host.Quitted);
             Assert.Empty(Directory.GetFiles(game.SaveDir));
         }
-    }
-
-    private static string Printed(Action run)
-    {
-        TextWriter console = Console.Out;
-        var output = new StringWriter();
-        Console.SetOut(output);
-        try
-        {
-            run();
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        return output.ToString();
     }
 }

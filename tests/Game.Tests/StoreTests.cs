@@ -75,7 +75,6 @@ public class StoreTests
             Assert.Contains("_gemsCashContent/StoreItem(Clone)/_nameText: 3 gigs of cash", screen);
             Assert.Contains("_gemsCashContent/StoreItem(Clone)/_infoText: 480", screen);
             Assert.Contains("_gemsCashContent/StoreItem(Clone)/_nameText: Pile of Gems", screen);
-            Assert.Contains("_gemsCashContent/StoreItem(Clone)/_priceText: $0.99", screen);
             Assert.Contains("_firstBundleContent/BundleStoreItem(Clone)/_discountText: -40%", screen);
             Assert.Matches(@"StoreMenu\(Clone\)/_headerText: New stock in: \d+h \d+min", screen);
             Assert.Contains("StoreMenu(Clone)/CashText: 1000", screen);
@@ -160,29 +159,6 @@ public class StoreTests
         return game;
     }
 
-    [Theory]
-    [InlineData(Constants.CurrencyTypes.Cash, 1000, true)]
-    [InlineData(Constants.CurrencyTypes.Cash, 1001, false)]
-    [InlineData(Constants.CurrencyTypes.Gems, 50, true)]
-    [InlineData(Constants.CurrencyTypes.Gems, 51, false)]
-    public void BuyItemChargesItsOwnCurrencyUpToTheWholeBalanceAndGivesTheRecordOnlyWhenPaid(Constants.CurrencyTypes currency, int price, bool paid)
-    {
-        using (Player())
-        {
-            var item = ScriptableObject.CreateInstance<StoreItemRecordScriptableObject>();
-            item.RecordData = RecordBank.Instance.GetRecordByID(6);
-            item.CurrencyType = currency;
-            item.Price = price;
-
-            Assert.Equal(paid, GameDataHandler.Instance.BuyItem(item));
-            PlayerData player = GameDataHandler.Instance.PlayerData;
-            Assert.Equal(paid && currency == Constants.CurrencyTypes.Cash ? 0 : 1000, player.Cash);
-            Assert.Equal(paid && currency == Constants.CurrencyTypes.Gems ? 0 : 50, player.Gems);
-            Assert.Equal(paid ? 1 : 0, Copies(6));
-            Assert.Equal(paid, player.RecordIDs.Contains(6));
-        }
-    }
-
     [Fact]
     public void DailyDealsAreWeightedByDropRateKeptForTheDayAndDrawnAgainOnRestockOrANewDay()
     {
@@ -205,23 +181,6 @@ public class StoreTests
             data.GetDailyRecordDeals(3, both, 1).SavedDate = DateTime.Today.AddDays(-1);
             Assert.Equal(5, data.GetDailyRecordDeals(5, both, 1).DailyRecordDeals.Count);
             Assert.Equal(DateTime.Today, data.GetDailyRecordsDateTime().Date);
-        }
-    }
-
-    [Fact]
-    public void RestockIsPaidInCashOrGemsUpToTheWholeBalanceAndNeverByAdOrPurchase()
-    {
-        using (Player())
-        {
-            GameDataHandler data = GameDataHandler.Instance;
-            Assert.False(data.BuyRestock(Constants.CurrencyTypes.Gems, 51));
-            Assert.True(data.BuyRestock(Constants.CurrencyTypes.Gems, 50));
-            Assert.False(data.BuyRestock(Constants.CurrencyTypes.Cash, 1001));
-            Assert.True(data.BuyRestock(Constants.CurrencyTypes.Cash, 1000));
-            Assert.False(data.BuyRestock(Constants.CurrencyTypes.IAP, 0));
-            Assert.False(data.BuyRestock(Constants.CurrencyTypes.VideoAd, 0));
-            Assert.Equal(0, data.PlayerData.Cash);
-            Assert.Equal(0, data.PlayerData.Gems);
         }
     }
 

@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -59,8 +58,7 @@ public class TutorialTests
     // The loading screen covers everything while it fades in or out: a player waits for it.
     private static bool Loading()
     {
-        var fader = (CanvasGroup)typeof(LoadingUiHandler).GetField("_faderCanvasGroup", BindingFlags.Instance | BindingFlags.NonPublic)
-            .GetValue(LoadingUiHandler.Instance);
+        var fader = (CanvasGroup)GameRun.Field(LoadingUiHandler.Instance, "_faderCanvasGroup");
         return fader.gameObject.activeInHierarchy;
     }
 
