@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using GameServer;
 using UnityEngine;
 using Xunit;
 
