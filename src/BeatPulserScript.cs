@@ -14,6 +14,8 @@ public class BeatPulserScript : MonoBehaviour {
     void OnEnable()
     {
         EventManager.StartListening(EventManager.Events.MainPlayerChanged, SetupPulser);
+        // Re-enabled after a setup: the main player's beats are taken up again.
+        if (_pulseAnimator != null) SetupPulser();
     }
     
     void SetupPulser () {

@@ -571,17 +571,20 @@ public class Dancer : MonoBehaviour
     /// </summary>
     private void MakeDancerPermanent()
     {
+        if (_permanentDancer) return;
         _permanentDancer = true;
-        _avatarMeshRenderer.material.EnableKeyword("ENABLE_EMISSION");
-        _avatarMeshRenderer.material.SetColor(SEmissionColor, _permanentModeColor);
+        if (_avatarMeshRenderer != null)
+        {
+            _avatarMeshRenderer.material.EnableKeyword("ENABLE_EMISSION");
+            _avatarMeshRenderer.material.SetColor(SEmissionColor, _permanentModeColor);
+        }
         if (_flasherScript != null)
         {
             _flasherScript.SetBaseColorAfterAnim(_permanentModeColor);
         }
 
         _uiDanceOMeter.gameObject.SetActive(false);
-        // The golden-dancer reward is given once, because permanence stops all further meter
-        // updates.
+        // The golden-dancer reward is given once: a dancer already permanent returns above.
         dancerRewardTextScript.Animate(Singleton<ScoreSystem>.Instance.SuccessReward(
             ScoreSystem.SuccessRewardSource.GoldenDancer));
         EventManager.TriggerEvent(EventManager.Events.DancerPermanent);

@@ -22,6 +22,7 @@ public class DancingBar : MonoBehaviour {
 	}
 
 	private void GetBars() {
+		_bars.Clear();
 		foreach (Transform trans in transform) {
 			_bars.Add(trans.gameObject);
 		}

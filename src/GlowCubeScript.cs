@@ -42,6 +42,8 @@ public class GlowCubeScript : Singleton<GlowCubeScript>
 
         myTransform.DOLocalMoveY(endingY, duration);
 
+        // The fade started by Hide is stopped, so only the show fade sets the color.
+        if (_pulseTween != null) _pulseTween.Kill();
         _myMaterial.color = startingColor;
         // The color fade begins halfway through the move; OnKill clears the field so Pulse and
         // Hide see no active tween.

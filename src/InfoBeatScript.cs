@@ -8,6 +8,7 @@ public class InfoBeatScript : MonoBehaviour
 	[SerializeField] Image _indicatorLine;
 	
 	Sprite[] _sprites;
+	Coroutine _animating;
 
 	const float TimeBetweenSprites = 0.4f;
 	
@@ -25,9 +26,9 @@ public class InfoBeatScript : MonoBehaviour
 		_indicatorImage.enabled = true;
 		_indicatorLine.enabled = true;
 		_indicatorImage.color = Color.white;
-		// Each call starts another Animate loop, so showing an already visible beat runs two loops
-		// side by side.
-		StartCoroutine(Animate());
+		// A new Animate loop replaces the one still running, so a beat never cycles with two.
+		if (_animating != null) StopCoroutine(_animating);
+		_animating = StartCoroutine(Animate());
 	}
 
 	public void Hide()

@@ -55,7 +55,8 @@ public class MixingHitMarker : MonoBehaviour
         _inHittingArea = false;
         _markerHit = false;
         
-        _markerValues = hittingSample;
+        // A copy of its own: a Double places two markers from one set of values.
+        _markerValues = new HitMarkerValues { SampleTime = hittingSample.SampleTime, line = hittingSample.line };
         _hittingPointOnLine = hittingPointOnLine;
         _bufferPointOnLine = bufferPointOnLine;
         _withdrawPointOnLine = withdrawPointOnLine;
@@ -71,8 +72,6 @@ public class MixingHitMarker : MonoBehaviour
         
         _myTransform.parent = lineTransform;
         _myTransform.localRotation = Quaternion.identity;
-        // Starts one unit above the target, so the Lerp in Update slides the marker in.
-        _myTransform.localPosition = new Vector3(0, CalculatePosition() + 1f, 0);
 
         _eventToListen = eventToListen;
 
@@ -91,6 +90,8 @@ public class MixingHitMarker : MonoBehaviour
             // An unknown difficulty throws rather than keep the previous speed.
             default: throw new ArgumentOutOfRangeException();
         }
+        // Starts one unit above the target, so the Lerp in Update slides the marker in.
+        _myTransform.localPosition = new Vector3(0, CalculatePosition() + 1f, 0);
         
         StartListeningEvents();
         onLine = true;

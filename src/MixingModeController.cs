@@ -336,7 +336,7 @@ public class MixingModeController : Singleton<MixingModeController> {
 		Sprite spriteToUse, EventManager.Events eventToListen, Constants.LeftRight? sideToFollow = null) {
 		MixingHitMarker marker = RequestMarker();
 		
-		marker.PlaceMarker(markerValues, _hittingPointOnLine, _bufferPointOnLine, _withdrawPointOnLine, lineTransform, spawningPartIndex, spriteToUse, eventToListen);
+		marker.PlaceMarker(markerValues, _hittingPointOnLine, _bufferPointOnLine, _withdrawPointOnLine, lineTransform, spawningPartIndex, spriteToUse, eventToListen, sideToFollow);
 
 		AddMarkerToDictionary(marker);
 	}
@@ -595,8 +595,8 @@ public class MixingModeController : Singleton<MixingModeController> {
 			placingSampleIndex *= 2;
 		
 		// Moves four beats past the main player, wrapping into the next part if the end of the
-		// target list is passed.
-		for (int i = 0; i < 4; i++) { //4 cause we start 4 beats after the main player  
+		// target list is passed; on Hard a beat is two target samples.
+		for (int i = 0; i < 4 * _loopPlacing; i++) { //4 cause we start 4 beats after the main player  
 			placingSampleIndex++;
 			if (placingSampleIndex < _targetSampleTimes.Count) continue;
 			
@@ -796,6 +796,7 @@ public class MixingModeController : Singleton<MixingModeController> {
 
 	public void GigEnd() {
 		if (_mixingModeOn) {
+			if (_koreographerToListen != null) _koreographerToListen.UnregisterForAllEvents(this);
 			_endingCoroutine = StartCoroutine(EndingSequence(0.0f));
 		}
 	}
@@ -808,9 +809,9 @@ public class MixingModeController : Singleton<MixingModeController> {
 	}
 
 	public Constants.LeftRight? GetSideOfTheNextMarker() {
-		// Dictionary order is used here as "next marker"; an empty dictionary makes the index
+		// The lowest marker on the lines is the next one; an empty dictionary makes the index
 		// throw, and a middle marker returns null.
-		var activeMarkers = _activeMarkersDictionary.ToList();
+		var activeMarkers = _activeMarkersDictionary.OrderBy(m => m.Value.transform.localPosition.y).ToList();
 		
 		switch (activeMarkers[0].Value.MarkerValues.line){
 			case Lines.Left:

@@ -395,7 +395,7 @@ public class MusicController : Singleton<MusicController>
 
     public void EndGig()
     {
-        GigEndSnapshot.TransitionTo(4f);
+        GigEndSnapshot.TransitionTo(_gigEndTransitionTime);
     }
 
     public int GetDelayedLeftPlayerSampleTime()

@@ -35,7 +35,7 @@ public class RecordBank : Singleton<RecordBank>
 
     public int GetRecordDelta()
     {
-        // Start of the first audio event in the sheet music
+        // Start of the second event in the sheet music: the gap between beats, as the first starts at sample zero
         return _records[0].Song[0].GetTrackAtIndex(0).GetAllEvents()[1].StartSample;
     }
 

@@ -47,6 +47,6 @@ public class RewardTextScript : MonoBehaviour
 
         yield return null;
 
-        Destroy(this);
+        Destroy(gameObject);
     }
 }

@@ -17,6 +17,7 @@ public class TapToTempoHandlerDeprecated : Singleton<TapToTempoHandlerDeprecated
     [SerializeField] private bool _leftPlayerTapToTempoActivated;
     private bool _promptTtt;
     private int _hitIndex;
+    private Coroutine _hitMissedChecker;
     
     [Header("Tap-To-Tempo Variables")]
     [SerializeField] private string _tapToTempoFailedString = "Failed... \nPrepare to Try Again!";
@@ -125,7 +126,7 @@ public class TapToTempoHandlerDeprecated : Singleton<TapToTempoHandlerDeprecated
                 throw new ArgumentOutOfRangeException(nameof(playerToActivate), playerToActivate, null);
         }
         
-        StartCoroutine(HitMissedChecker());
+        _hitMissedChecker = StartCoroutine(HitMissedChecker());
     }
 
     // ---------------------------------------  Tap-To-Tempo activation  ---------------------------------------
@@ -308,6 +309,8 @@ public class TapToTempoHandlerDeprecated : Singleton<TapToTempoHandlerDeprecated
     {
         _leftPlayerTapToTempoActivated = false;
         _rightPlayerTapToTempoActivated = false;
+        // The round's miss checker ends with it, so only the retry's checker runs.
+        if (_hitMissedChecker != null) StopCoroutine(_hitMissedChecker);
         Singleton<GigUiHandler>.Instance.SetMiddlePromptText(_tapToTempoFailedString);
 
         _hitIndex = 0;

@@ -33,8 +33,8 @@ public class WaveformHandler : Singleton<WaveformHandler>
     private float _leftTempPercentage = -1f;
 
     /// <summary>
-    /// Counts intro starts since the last StartMain. Only the first one loads the sample length and
-    /// shows and colours the strips.
+    /// Counts intro starts since the last StartMain or DisableWaveForm. Only the first one loads the
+    /// sample length and shows and colours the strips.
     /// </summary>
     private int _leftIntroStartedTimes = 0;
     private int _rightIntroStartedTimes = 0;
@@ -231,6 +231,7 @@ public class WaveformHandler : Singleton<WaveformHandler>
         switch (playerSide)
         {
             case Constants.LeftRight.Right:
+                _rightIntroStartedTimes = 0;
                 foreach (RectTransform rightWaveform in _rightWaveforms)
                 {
                     rightWaveform.gameObject.SetActive(false);
@@ -239,6 +240,7 @@ public class WaveformHandler : Singleton<WaveformHandler>
 
                 break;
             case Constants.LeftRight.Left:
+                _leftIntroStartedTimes = 0;
                 foreach (RectTransform leftWaveform in _leftWaveforms)
                 {
                     leftWaveform.gameObject.SetActive(false);

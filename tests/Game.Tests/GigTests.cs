@@ -117,6 +117,16 @@ public class GigTests
 
             game.Run("wait 3");
             Assert.Equal(Constants.SongState.Main, gc.LeftPlayerSongState);
+
+            // The meters hidden and shown again light bars for a share as before: 0.35 lights four.
+            DancingBarHandler.Instance.gameObject.SetActive(false);
+            DancingBarHandler.Instance.gameObject.SetActive(true);
+            game.Run("DancingBar.UpdateBars 0.35");
+            Assert.Equal(4, Object.FindObjectOfType<DancingBar>().GetComponentsInChildren<UnityEngine.UI.Image>().Length);
+
+            // A reward text at a spot goes away whole once its animation ends.
+            game.Run("GigUiHandler.ShowRewardText Middle +50", "wait 0.5");
+            Assert.Empty(((Transform)Field(GigUiHandler.Instance, "RewardSpotMiddle")).Cast<Transform>());
         }
     }
 
@@ -290,6 +300,29 @@ public class GigTests
             game.Run("wait 10");
             Assert.Equal(Constants.DancerState.Waiting, dancer.DancerState);
             Assert.True(Vector3.Distance((Vector3)Field(dancer, "_myWallPosition"), dancer.transform.position) < 0.1f);
+        }
+    }
+
+    [Fact]
+    public void ADancerWithoutAModelWhoseMeterFillsTurnsGoldenOnceWhileMoreHitsRun()
+    {
+        using (var game = new GameRun())
+        {
+            OpenGig(game);
+            RecordCommonScriptableObject record = Records(0)[0].RecordData.Record;
+            Dancer dancer = Object.Instantiate((GameObject)Field(DancerController.Instance, "_prefabDancer")).GetComponent<Dancer>();
+            dancer.SetupDancer(record.RecordAndDancerColor, 1, Vector3.zero, null, null);
+            game.Run("wait 0.1");
+            int golden = 0;
+            UnityEngine.Events.UnityAction count = () => golden++;
+            EventManager.StartListening(EventManager.Events.DancerPermanent, count);
+
+            dancer.AffectDancer(UpgradeHandler.Instance.GetUpgradeableRecord(record));
+            dancer.AffectDancer(UpgradeHandler.Instance.GetUpgradeableRecord(record));
+            game.Run("wait 3");
+            EventManager.StopListening(EventManager.Events.DancerPermanent, count);
+            Assert.True(dancer.PermanentDancer);
+            Assert.Equal(1, golden);
         }
     }
 }

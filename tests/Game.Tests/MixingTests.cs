@@ -134,6 +134,8 @@ public class MixingTests
                 d => Assert.NotEqual(Constants.DancerState.Waiting, d.DancerState));
             Assert.True(MixingModeController.Instance.MixingModeOn);
             Assert.NotEmpty(Markers());
+            // The secondary stage's markers follow the main (left) deck, as its final cross does.
+            Assert.All(Markers(), m => Assert.Equal(Constants.LeftRight.Left, (Constants.LeftRight?)Field(m, "_sideToFollow")));
 
             // The secondary stage's markers and then the final cross.
             TapMarkersUntil(game, () => gc.CrossFaderState == Constants.CrossFaderState.Right);
@@ -178,6 +180,27 @@ public class MixingTests
             marker = WaitForMarker(game, -2 - Zone, -2 + Zone);
             game.Run(Tap(marker.MarkerValues.line));
             Assert.Contains("amountText: 2", game.Screen() + Y(marker));
+        }
+    }
+
+    [Fact]
+    public void OnHardTheSecondaryMarkersStartFourBeatsAheadOfTheMainDeck()
+    {
+        using (var game = new GameRun())
+        {
+            game.Run("wait 12");
+            GigSetupHandler.Instance.SelectGig(Gig("Open Mic"), Constants.DifficultyLevel.Hard);
+            game.Run("SceneLoader.LoadScene 1", "wait 3");
+            StartMixing(game);
+            GameController gc = GameController.Instance;
+            // A Double's two markers each tell the line they are on.
+            game.Run("wait 4");
+            Assert.All(Markers(), m => Assert.Equal("Line0" + ((int)m.MarkerValues.line + 1), m.transform.parent.name));
+            TapMarkersUntil(game, () => gc.CrossFaderState == Constants.CrossFaderState.Middle, 60);
+
+            // Placed one unit above their target; at 1.5 units a beat on Hard, four beats are 6 above the hitting line.
+            Assert.NotEmpty(Markers());
+            Assert.All(Markers(), m => Assert.True(Y(m) > -2 + 3.5f * 1.5f + 1, "y " + Y(m)));
         }
     }
 }
