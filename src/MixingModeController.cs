@@ -572,8 +572,8 @@ public class MixingModeController : Singleton<MixingModeController> {
 				throw new ArgumentOutOfRangeException();
 		}
 
-		// With no song playing on the other deck, the secondary stage is skipped and the crossfade
-		// runs at once.
+		// With no song left on the main deck there is nothing to mix with, so the secondary stage is
+		// skipped and the crossfade runs at once.
 		if (songStateToUse == Constants.SongState.Empty) {
 			SecondaryComplete();
 			MixingComplete();
