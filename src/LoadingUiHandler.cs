@@ -76,13 +76,19 @@ public class LoadingUiHandler : Singleton<LoadingUiHandler>
 		float lerpTimer = 0;
 		
 		// Fading out takes about two seconds; only afterwards is the object turned off and the
-		// event sent.
-		while (_faderCanvasGroup.alpha > 0)
+		// event sent. A fade-in started meanwhile takes over and keeps the screen shown.
+		while (_faderCanvasGroup.alpha > 0 && !_showing)
 		{
 			lerpTimer += Time.unscaledDeltaTime / HideDuration;
 			_faderCanvasGroup.alpha = Mathf.Lerp(1, 0, lerpTimer);
 			
 			yield return null;
+		}
+		
+		if (_showing)
+		{
+			_hiding = false;
+			yield break;
 		}
 		
 		_faderCanvasGroup.gameObject.SetActive(false);

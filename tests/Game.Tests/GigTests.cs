@@ -158,6 +158,20 @@ public class GigTests
     }
 
     [Fact]
+    public void QuittingAsTheGigAppearsLeavesNoLoadingScreenOverTheHub()
+    {
+        using (var game = new GameRun())
+        {
+            GameObject loading = ((CanvasGroup)Field(LoadingUiHandler.Instance, "_faderCanvasGroup")).gameObject;
+            OpenGig(game);
+            Assert.True(loading.activeInHierarchy);
+            game.Run("GigUiMenu.PauseClicked", "GigPauseMenu.QuitGigButtonClicked", "GigPauseMenu.DialogYesButtonClicked", "wait 8");
+            Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
+            Assert.False(loading.activeInHierarchy);
+        }
+    }
+
+    [Fact]
     public void ScorePerSecondGrowsExponentiallyWithTheDancersAndNeedsOne()
     {
         using (var game = new GameRun())
