@@ -22,6 +22,8 @@ public class SpeechBubbleScript : MonoBehaviour
 
     [SerializeField] private int defaultFontSize = 40;
 
+    private UnityAction _buttonEvent;
+
     /// <summary>
     /// Each overload enables one extra part, either the label or the button, then delegates down to
     /// the base setup. ClearBubble hides these parts again.
@@ -38,6 +40,9 @@ public class SpeechBubbleScript : MonoBehaviour
 
     public void SetupBubble(string content, Constants.LeftRight bubbleSide, Color bubbleColor, Color textColor, string buttonString, UnityAction buttonEvent, int fontSize = 0)
     {
+        // The action of an earlier setup of this bubble is taken off, so a click runs only this one.
+        button.onClick.RemoveListener(_buttonEvent);
+        _buttonEvent = buttonEvent;
         button.onClick.AddListener(buttonEvent);
         buttonText.text = buttonString;
         button.gameObject.SetActive(true);
