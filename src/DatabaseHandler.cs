@@ -189,7 +189,7 @@ public class DatabaseHandler : Singleton<DatabaseHandler>
                 await CheckToken();
 
                 var url =
-                    $"https://api.game-server.example/api/updateUser/{Singleton<GameDataHandler>.Instance.PlayerData.Name}?apiv={apiVersion}&token={_token}";
+                    $"https://api.game-server.example/api/updateUser/{Uri.EscapeDataString(Singleton<GameDataHandler>.Instance.PlayerData.Name)}?apiv={apiVersion}&token={_token}";
 
                 var www = new WWW(url);
                 await www;

@@ -41,11 +41,11 @@ public class ServicesTests
             Assert.Contains("UpdateUser success: {\"nick\":\"Neo\"}", printed);
 
             printed = game.Printed("SettingsMenu.Show", "wait 1", "SettingsMenu.OnNameChangeButtonPressed", "wait 1",
-                "TMP_InputField.set_text Trinity", "NameChangeMenu.ConfirmButtonClicked", "wait 3");
+                "TMP_InputField.set_text \"AC/DC Fan\"", "NameChangeMenu.ConfirmButtonClicked", "wait 3");
             Assert.Equal(0, GameDataHandler.Instance.NameChangesLeft);
-            Assert.Contains("UpdateUser success: {\"nick\":\"Trinity\"}", printed);
+            Assert.Contains("UpdateUser success: {\"nick\":\"AC/DC Fan\"}", printed);
             Assert.Contains("nameChangeButton (off)", game.Screen());
-            Assert.Contains("\"Name\": \"Trinity\"", game.Saved("PlayerData"));
+            Assert.Contains("\"Name\": \"AC/DC Fan\"", game.Saved("PlayerData"));
         }
     }
 }
