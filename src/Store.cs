@@ -113,6 +113,8 @@ public class Store : Singleton<Store>
         {
             _storeRecords = new List<StoreItem>();
         }
+
+        ClearFreebies();
     }
 
     /// <summary>

@@ -55,8 +55,6 @@ public class StoreItem : MonoBehaviour
 
         InStore = inStore;
         
-        // BundleIAP has no case in this switch, so setting up a bundle entry throws here even
-        // though later switches accept it.
         switch (_storeItemData.StoreItemType)
         {
             case Constants.StoreItemTypes.Record:
@@ -92,6 +90,8 @@ public class StoreItem : MonoBehaviour
                 _infoText.fontSize = _fontSizeGemsToCash;
                 _infoText.color = _infoColorGemsToCash;
                 break;
+            // A bundle is an IAP entry too, and its tile shows the same name, gems and price.
+            case Constants.StoreItemTypes.BundleIAP:
             case Constants.StoreItemTypes.GemsFromIAP:
                 _nameText.text = ((StoreItemIAPScriptableObject)_storeItemData).ItemName;
                 _itemImage.sprite = ((StoreItemIAPScriptableObject)_storeItemData).Sprite;

@@ -58,7 +58,10 @@ public class StoreTests
     {
         using (var game = new GameRun())
         {
-            game.Run("wait 12", "NameChangeMenu.ExitMenu", "MapMenu.RecordStoreClicked", "wait 1");
+            game.Run("wait 12", "NameChangeMenu.ExitMenu");
+            // A bundle may be listed among the IAP products as well: it gets a tile there too.
+            IAPHandler.Instance.IapProducts.Add(IAPHandler.Instance.IapBundles[0]);
+            game.Run("MapMenu.RecordStoreClicked", "wait 1");
             string screen = game.Screen();
 
             List<int> deals = Deals();
@@ -75,9 +78,15 @@ public class StoreTests
             Assert.Contains("_gemsCashContent/StoreItem(Clone)/_nameText: 3 gigs of cash", screen);
             Assert.Contains("_gemsCashContent/StoreItem(Clone)/_infoText: 480", screen);
             Assert.Contains("_gemsCashContent/StoreItem(Clone)/_nameText: Pile of Gems", screen);
+            Assert.Contains("_gemsCashContent/StoreItem(Clone)/_nameText: Starter Bundle", screen);
             Assert.Contains("_firstBundleContent/BundleStoreItem(Clone)/_discountText: -40%", screen);
             Assert.Matches(@"StoreMenu\(Clone\)/_headerText: New stock in: \d+h \d+min", screen);
             Assert.Contains("StoreMenu(Clone)/CashText: 1000", screen);
+
+            // Set up once more, the records are built anew with today's single freebie.
+            game.Run("Store.SetupStore", "wait 0.1");
+            Assert.Equal(11, Items().Count(i => i.StoreItemData.StoreItemType == Constants.StoreItemTypes.Record));
+            Assert.Single(Items(), i => i.StoreItemData.StoreItemType == Constants.StoreItemTypes.Freebie);
         }
     }
 
