@@ -97,8 +97,7 @@ public class TutorialChapter03 : TutorialChapter
                 Singleton<DialogHandler>.Instance.ClearDialog();
                 // Starts the tutorial gig
                 Singleton<GigSetupHandler>.Instance.StartTutorialGig(Constants.Scenes.Free,gigSetupToUse, Constants.DifficultyLevel.Easy);
-                // LoadingUiFadedIn moves the chapter to step 5. GigStarted unregisters
-                // LoadingUiFadedOut, not LoadingUiFadedIn, so this listener stays registered.
+                // LoadingUiFadedIn moves the chapter to step 5, once: GigStarted unregisters itself.
                 StartListening(EventManager.Events.LoadingUiFadedIn, GigStarted);
                 // The tutorial bags are filled once the loading screen has faded out, while the
                 // gig scene is visible.
@@ -305,9 +304,7 @@ public class TutorialChapter03 : TutorialChapter
 
     private void GigStarted()
     {
-        // This unregisters LoadingUiFadedOut, while GigStarted was registered for LoadingUiFadedIn
-        // in step 4.
-        EventManager.StopListening(EventManager.Events.LoadingUiFadedOut, GigStarted);
+        EventManager.StopListening(EventManager.Events.LoadingUiFadedIn, GigStarted);
         Step++;
         StepSequence();
     }

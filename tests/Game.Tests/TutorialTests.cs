@@ -262,7 +262,10 @@ public class TutorialTests
             PubFloor(game);
             WaitFor(game, "The next event is now unlocked!");
             Assert.Equal(new[] { Constants.TutorialStages.Mixing, Constants.TutorialStages.FloorAction }, Saved(game));
+            // Chapter 3 ended at its last step and stays there while the loading screen shows again.
+            var pub = ((TutorialChapter[])GameRun.Field(TutorialController.Instance, "tutorialChapters"))[2];
             FirstGig(game);
+            Assert.Equal(21, GameRun.Field(pub, "Step"));
             WaitFor(game, "I will sell you new records");
             Assert.Contains(Constants.TutorialStages.FirstGig, Saved(game));
 
