@@ -20,11 +20,19 @@ public class RedShakeScript : MonoBehaviour
         {
             _startingColor = TextToUse.color;
         }
+
+        if (ImageToUseTransform != null)
+        {
+            _imageStartingX = ImageToUseTransform.anchoredPosition.x;
+        }
     }
 
     private void OnDisable()
     {
-        ResetAnimComponents();
+        if (TextToUse != null && ImageToUseTransform != null)
+        {
+            ResetAnimComponents();
+        }
     }
 
     public void RedShake()
@@ -115,7 +123,8 @@ public class RedShakeScript : MonoBehaviour
     }
 
     /// <summary>
-    /// Restores the colour taken in OnEnable and the x saved when the animation started.
+    /// Restores the colour taken in OnEnable and the x taken there or when the last animation
+    /// started.
     /// </summary>
     private void ResetAnimComponents()
     {
