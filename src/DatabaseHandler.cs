@@ -146,6 +146,7 @@ public class DatabaseHandler : Singleton<DatabaseHandler>
         // With timesToTryPost of 20 and a 20 second wait after each failure, it gives up after
         // about 400 seconds.
         byte timesTried = timesToTryPost;
+        bool posted = false;
 
         while (true)
             try
@@ -161,14 +162,17 @@ public class DatabaseHandler : Singleton<DatabaseHandler>
                 if (!string.IsNullOrEmpty(www.error)) throw new Exception(www.error);
 
                 Debug.Log("Post success: " + www.text);
-                // Refreshes both caches so the new score shows right away; a failure here also
-                // counts as a failed post and reposts the score.
+                posted = true;
+                // Refreshes both caches so the new score shows right away; a failure here ends the
+                // loop without posting the score again.
                 await GetTopScores(gigSetup, true);
                 await GetPlayerRanking(gigData, true);
                 break;
             }
             catch (Exception exception)
             {
+                if (posted)
+                    break;
                 timesTried--;
                 Debug.Log("Post failed: " + exception.Message);
                 await new WaitForSeconds(20);

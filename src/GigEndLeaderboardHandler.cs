@@ -41,7 +41,7 @@ public class GigEndLeaderboardHandler : MonoBehaviour
 
             // If the player's ranking fits within the visible rows, the top list alone already
             // contains them, so the remaining rows just continue it.
-            if (rivals.ranking < rowScripts.Length)
+            if (rivals.ranking <= rowScripts.Length)
             {
                 for (int i = 3; i < rowScripts.Length; i++)
                 {
@@ -55,8 +55,8 @@ public class GigEndLeaderboardHandler : MonoBehaviour
             else
             {
                 // Rows 3 to 5 show the rival directly above, the player, then the rival directly
-                // below; this branch needs at least six rows and non-empty higher and lower
-                // arrays.
+                // below; this branch needs at least six rows and a non-empty higher array, and row 5
+                // stays as it was when no one ranks below.
                 rowScripts[3].SetupRow(rivals.higher[rivals.higher.Length - 1], rivals.ranking - 1);
                 
                 var leaderboardScoreUnit = new LeaderboardScoreUnit
@@ -74,7 +74,7 @@ public class GigEndLeaderboardHandler : MonoBehaviour
                 };
 
                 rowScripts[4].SetupRow(leaderboardScoreUnit, rivals.ranking);
-                rowScripts[5].SetupRow(rivals.lower[0], rivals.ranking + 1);
+                if (rivals.lower.Length > 0) rowScripts[5].SetupRow(rivals.lower[0], rivals.ranking + 1);
             }
         }
         catch (System.Exception e)

@@ -103,6 +103,8 @@ public class InfoMenu : Menu<InfoMenu>
 		{
 			_upgradeBarHandler.gameObject.SetActive(false);
 			_upgradeButton.gameObject.SetActive(false);
+			_reachUpAmountText.text = string.Empty;
+			_impactUpAmountText.text = string.Empty;
 		}
         
 		

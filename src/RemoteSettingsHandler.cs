@@ -24,10 +24,11 @@ public class RemoteSettingsHandler : Singleton<RemoteSettingsHandler>
 	{
 		var timer = 0f;
 		
+		// The handler added in Awake takes the update, so only a new fetch is asked for here.
 		if(_settingsReady)
 			return _tutorialEnabled;
 		else
-			FetchRemoteSettings();
+			RemoteSettings.ForceUpdate();
 		
 		while (timer <= secToTimeout && !_settingsReady)
 		{

@@ -108,7 +108,7 @@ public class GigEndTests
         {
             game.Run("wait 12", "NameChangeMenu.ExitMenu");
             GigSetupSciptableObject gig = Gig("Open Mic");
-            for (int i = 1; i <= 5; i++) Rival(gig, "Rival" + i, 100000 - i, i);
+            for (int i = 1; i <= 6; i++) Rival(gig, "Rival" + i, 100000 - i, System.Math.Min(i, 5));
             Rival(gig, "Last", 0, 0);
             game.Run("wait 1");
             gig.GigTime = GigSeconds;
@@ -123,9 +123,9 @@ public class GigEndTests
             Assert.Equal(new[] { "1.", "Rival1", "99999" }, Row(screen, 0));
             Assert.Equal(new[] { "2.", "Rival2", "99998" }, Row(screen, 1));
             Assert.Equal(new[] { "3.", "Rival3", "99997" }, Row(screen, 2));
-            Assert.Equal(new[] { "5.", "Rival5", "99995" }, Row(screen, 3));
-            Assert.Equal(new[] { "6.", GameDataHandler.Instance.PlayerData.Name, score.ToString() }, Row(screen, 4));
-            Assert.Equal(new[] { "7.", "Last", "0" }, Row(screen, 5));
+            Assert.Equal(new[] { "6.", "Rival6", "99994" }, Row(screen, 3));
+            Assert.Equal(new[] { "7.", GameDataHandler.Instance.PlayerData.Name, score.ToString() }, Row(screen, 4));
+            Assert.Equal(new[] { "8.", "Last", "0" }, Row(screen, 5));
             Assert.Equal(new[] { 1, 2, 3, 5, stars, 0 }, Enumerable.Range(0, 6).Select(LitSmileys));
             string board = WWW.Server(Api + "getLeaderboard/" + gig.GigId + "/" + gig.ClubSetup.ClubId + "/10?apiv=2&token=" + NewUserToken(), null, null).text;
             Assert.Contains("\"score\":" + score + ",\"difficulty\":3", board);
@@ -133,7 +133,7 @@ public class GigEndTests
     }
 
     [Fact]
-    public void ThePlayerInTheTopFiveIsShownInTheTopListAndThePlayerLastKeepsTheSixthRowEmpty()
+    public void ThePlayerInTheTopSixIsShownInTheTopListAndThePlayerLastKeepsTheSixthRowEmpty()
     {
         using (var game = new GameRun())
         {
@@ -152,13 +152,13 @@ public class GigEndTests
             Assert.Equal(new[] { "2.", name, score.ToString() }, Row(screen, 1));
             Assert.Equal(new[] { "", "", "" }, Row(screen, 2));
 
-            // Five others above and none below: the rival above and the player, the last row stays empty.
-            for (int i = 1; i <= 4; i++) Rival(gig, "Rival" + i, 100000 - i, 1);
+            // Six others above and none below: the rival above and the player, the last row stays empty.
+            for (int i = 1; i <= 5; i++) Rival(gig, "Rival" + i, 100000 - i, 1);
             Object.FindObjectOfType<GigEndLeaderboardHandler>().ShowLeaderboard(gig);
             game.Run("wait 1");
             screen = game.Screen();
-            Assert.Equal(new[] { "5.", "Rival4", "99996" }, Row(screen, 3));
-            Assert.Equal(new[] { "6.", name, score.ToString() }, Row(screen, 4));
+            Assert.Equal(new[] { "6.", "Rival5", "99995" }, Row(screen, 3));
+            Assert.Equal(new[] { "7.", name, score.ToString() }, Row(screen, 4));
             Assert.Equal(new[] { "", "", "" }, Row(screen, 5));
         }
     }
