@@ -5,7 +5,7 @@ using Xunit;
 public class CalibrationTests
 {
     [Fact]
-    public void J28_GearTuningChangesTheSavedDelayAndExitReturnsToTheHub()
+    public void GearTuningChangesTheSavedDelayAndExitReturnsToTheHub()
     {
         using (var game = new GameRun())
         {

@@ -21,7 +21,7 @@ public class ClubsTests
     }
 
     [Fact]
-    public void J2_ClubTapOpensItsGigsAndPlayLoadsTheGigSceneWithThePickedDifficulty()
+    public void ClubTapOpensItsGigsAndPlayLoadsTheGigSceneWithThePickedDifficulty()
     {
         using (var game = new GameRun())
         {
@@ -45,7 +45,7 @@ public class ClubsTests
     }
 
     [Fact]
-    public void J3_TimerGigOpensWhenItsSavedTimerHasRunAndStarGigWhenTheClubHasTheSmileys()
+    public void TimerGigOpensWhenItsSavedTimerHasRunAndStarGigWhenTheClubHasTheSmileys()
     {
         using (var game = new GameRun())
         {
@@ -73,7 +73,7 @@ public class ClubsTests
     }
 
     [Fact]
-    public void J4_PromoPackageDueAfterSixteenHoursIsCollectedAndItsTimerRestarts()
+    public void PromoPackageDueAfterSixteenHoursIsCollectedAndItsTimerRestarts()
     {
         using (var game = new GameRun())
         {

@@ -58,7 +58,7 @@ public class GigEndTests
     }
 
     [Fact]
-    public void J21_WhenTheTimeRunsOutTheGigPaysSmileysFameAndCashIsSavedShowsTheResultsAndContinueLeadsBackToTheHub()
+    public void WhenTheTimeRunsOutTheGigPaysSmileysFameAndCashIsSavedShowsTheResultsAndContinueLeadsBackToTheHub()
     {
         using (var game = new GameRun())
         {
@@ -102,7 +102,7 @@ public class GigEndTests
     }
 
     [Fact]
-    public void J22_TheScoreIsPostedAndTheLeaderboardShowsTheTopThreeThenTheRivalAboveThePlayerAndTheRivalBelow()
+    public void TheScoreIsPostedAndTheLeaderboardShowsTheTopThreeThenTheRivalAboveThePlayerAndTheRivalBelow()
     {
         using (var game = new GameRun())
         {
@@ -164,7 +164,7 @@ public class GigEndTests
     }
 
     [Fact]
-    public void J24_TheAdOfferAfterTheResultsPaysTheFeeOnceMoreWithTheAdAndReturnsToTheHub()
+    public void TheAdOfferAfterTheResultsPaysTheFeeOnceMoreWithTheAdAndReturnsToTheHub()
     {
         using (var game = new GameRun())
         {
@@ -186,7 +186,7 @@ public class GigEndTests
     }
 
     [Fact]
-    public void J31_ThePauseMenusDebugOverlayShowsTheDecksBeatCountsOnTheGigScreen()
+    public void ThePauseMenusDebugOverlayShowsTheDecksBeatCountsOnTheGigScreen()
     {
         using (var game = new GameRun())
         {

@@ -29,7 +29,7 @@ public class GigTests
     }
 
     [Fact]
-    public void J15_GigOpensWithTheSavedBagsRecordsAndTheGigsDancersByColourAtTheWall()
+    public void GigOpensWithTheSavedBagsRecordsAndTheGigsDancersByColourAtTheWall()
     {
         using (var game = new GameRun())
         {
@@ -55,7 +55,7 @@ public class GigTests
     }
 
     [Fact]
-    public void J16_ABagOpensOnMouseUpOverItItsRecordsFlyOutAndItClosesAgain()
+    public void ABagOpensOnMouseUpOverItItsRecordsFlyOutAndItClosesAgain()
     {
         using (var game = new GameRun())
         {
@@ -86,7 +86,7 @@ public class GigTests
     }
 
     [Fact]
-    public void J17_ARecordDroppedOnADeckPlaysStartsTheGigMovesTheFaderAndFillsTheFloor()
+    public void ARecordDroppedOnADeckPlaysStartsTheGigMovesTheFaderAndFillsTheFloor()
     {
         using (var game = new GameRun())
         {
@@ -131,7 +131,7 @@ public class GigTests
     }
 
     [Fact]
-    public void J20_PauseStopsTimeAndMusicContinueResumesQuitPaysTheNoSmileyFeeAndReturnsToTheHub()
+    public void PauseStopsTimeAndMusicContinueResumesQuitPaysTheNoSmileyFeeAndReturnsToTheHub()
     {
         using (var game = new GameRun())
         {

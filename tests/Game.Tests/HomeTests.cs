@@ -8,7 +8,7 @@ using Object = UnityEngine.Object;
 public class HomeTests
 {
     [Fact]
-    public void J12_HomeShowsCollectedCountAndPagesAndSortingCyclesRarityColorArtist()
+    public void HomeShowsCollectedCountAndPagesAndSortingCyclesRarityColorArtist()
     {
         using (var game = new GameRun())
         {
@@ -45,7 +45,7 @@ public class HomeTests
     }
 
     [Fact]
-    public void J13_PickARecordDropItInABagSlotMoveItAndRemoveIt()
+    public void PickARecordDropItInABagSlotMoveItAndRemoveIt()
     {
         using (var game = new GameRun())
         {
@@ -82,7 +82,7 @@ public class HomeTests
     }
 
     [Fact]
-    public void J14_RecordInfoShowsStatsAndUpgradeSpendsCopiesForTheNextLevel()
+    public void RecordInfoShowsStatsAndUpgradeSpendsCopiesForTheNextLevel()
     {
         using (var game = new GameRun())
         {

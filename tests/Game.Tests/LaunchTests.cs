@@ -5,7 +5,7 @@ using Xunit;
 public class LaunchTests
 {
     [Fact]
-    public void J1_FreshLaunchShowsNameMenuOverMapSavesStartingRecordsAndRelaunchLoadsThem()
+    public void FreshLaunchShowsNameMenuOverMapSavesStartingRecordsAndRelaunchLoadsThem()
     {
         using (var game = new GameRun())
         {

@@ -64,7 +64,7 @@ public class MixingTests
     }
 
     [Fact]
-    public void J18_ASecondRecordStartsMixingMarkersRunDownOnTheBeatAndHitsBeatmatchTheTracks()
+    public void ASecondRecordStartsMixingMarkersRunDownOnTheBeatAndHitsBeatmatchTheTracks()
     {
         using (var game = new GameRun())
         {
@@ -107,7 +107,7 @@ public class MixingTests
     }
 
     [Fact]
-    public void J19_TheCrossFadesToTheMiddleThenTheFinalCrossToTheNewSideAndItsRecordMovesTheDancers()
+    public void TheCrossFadesToTheMiddleThenTheFinalCrossToTheNewSideAndItsRecordMovesTheDancers()
     {
         using (var game = new GameRun())
         {

@@ -6,7 +6,7 @@ using Xunit;
 public class ServicesTests
 {
     [Fact]
-    public void J5_TheCarAdPaysCashAndTheDroneThatFliesInLaterPaysGems()
+    public void TheCarAdPaysCashAndTheDroneThatFliesInLaterPaysGems()
     {
         using (var game = new GameRun())
         {
@@ -27,7 +27,7 @@ public class ServicesTests
     }
 
     [Fact]
-    public void J26_RenamingSavesTheNameRenamesTheServerUserAndUsesUpTheChanges()
+    public void RenamingSavesTheNameRenamesTheServerUserAndUsesUpTheChanges()
     {
         using (var game = new GameRun())
         {
@@ -63,7 +63,7 @@ public class StorePurchaseServicesTests
     }
 
     [Fact]
-    public void J10_BillingRefusesTheGemPackAndBundleUnlessATestSetsItToPay()
+    public void BillingRefusesTheGemPackAndBundleUnlessATestSetsItToPay()
     {
         using (var game = new GameRun())
         {
@@ -81,7 +81,7 @@ public class StorePurchaseServicesTests
     }
 
     [Fact]
-    public void J11_TheFreebieRecordIsOwnedAfterItsAdAndGoneForToday()
+    public void TheFreebieRecordIsOwnedAfterItsAdAndGoneForToday()
     {
         using (var game = new GameRun())
         {
@@ -101,7 +101,7 @@ public class StorePurchaseServicesTests
 public class FlyerLeaderboardServicesTests
 {
     [Fact]
-    public void J23_AGigFlyerShowsThePostedTopScoreAndThePlayersRank()
+    public void AGigFlyerShowsThePostedTopScoreAndThePlayersRank()
     {
         using (var game = new GameRun())
         {

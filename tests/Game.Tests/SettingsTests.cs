@@ -9,7 +9,7 @@ using Xunit;
 public class SettingsTests
 {
     [Fact]
-    public void J25_SettingsOpenFromTheMapWithTheFacebookRewardOnOffer()
+    public void SettingsOpenFromTheMapWithTheFacebookRewardOnOffer()
     {
         using (var game = new GameRun())
         {
@@ -21,7 +21,7 @@ public class SettingsTests
     }
 
     [Fact]
-    public void J27_GraphicsHighAndLowSwitchBloomAndAreSaved()
+    public void GraphicsHighAndLowSwitchBloomAndAreSaved()
     {
         using (var game = new GameRun())
         {
@@ -41,7 +41,7 @@ public class SettingsTests
     }
 
     [Fact]
-    public void J29_FacebookPays20GemsOnceAndBothLinksArePrinted()
+    public void FacebookPays20GemsOnceAndBothLinksArePrinted()
     {
         using (var game = new GameRun())
         {
@@ -57,7 +57,7 @@ public class SettingsTests
     }
 
     [Fact]
-    public void J31_HiddenSequenceOpensDebugMenuWhoseButtonsAddStartTheTutorialAndClearTheSave()
+    public void HiddenSequenceOpensDebugMenuWhoseButtonsAddStartTheTutorialAndClearTheSave()
     {
         using (var game = new GameRun())
         {

@@ -54,7 +54,7 @@ public class StoreTests
     }
 
     [Fact]
-    public void J6_StoreOpensWithTodaysDealsGemsToCashGemPackBundleAndStockTimer()
+    public void StoreOpensWithTodaysDealsGemsToCashGemPackBundleAndStockTimer()
     {
         using (var game = new GameRun())
         {
@@ -91,7 +91,7 @@ public class StoreTests
     }
 
     [Fact]
-    public void J7_DealsAreDrawnAgainOnANewDayAndRestockForGemsRefillsThemButNotWhenGemsAreShort()
+    public void DealsAreDrawnAgainOnANewDayAndRestockForGemsRefillsThemButNotWhenGemsAreShort()
     {
         using (GameRun game = WithDeals(DateTime.Today.AddDays(-1), 11))
         {
@@ -117,7 +117,7 @@ public class StoreTests
     }
 
     [Fact]
-    public void J8_BuyingARecordForCashSpendsItsPriceAddsACopyAndLowersTheStockUnlessCashIsShort()
+    public void BuyingARecordForCashSpendsItsPriceAddsACopyAndLowersTheStockUnlessCashIsShort()
     {
         using (GameRun game = WithDeals(DateTime.Now, 1, 1, 11))
         {
@@ -145,7 +145,7 @@ public class StoreTests
     }
 
     [Fact]
-    public void J9_GemsBuyCashWorthTheHighestUnlockedGigRewardTimesTheGigs()
+    public void GemsBuyCashWorthTheHighestUnlockedGigRewardTimesTheGigs()
     {
         using (var game = new GameRun())
         {

@@ -238,7 +238,7 @@ public class TutorialTests
     }
 
     [Fact]
-    public void J30_AFreshPlayerRunsTheSevenChaptersInOrderToTheHubEachStageSaved()
+    public void AFreshPlayerRunsTheSevenChaptersInOrderToTheHubEachStageSaved()
     {
         using (var game = new GameRun(Remote))
         {
@@ -284,7 +284,7 @@ public class TutorialTests
     }
 
     [Fact]
-    public void J30_ResumesAtTheFirstStageNotDoneAndRunsTheStoreHomeAndNameChaptersToTheHub()
+    public void ResumesAtTheFirstStageNotDoneAndRunsTheStoreHomeAndNameChaptersToTheHub()
     {
         using (var game = new GameRun(Remote))
         {
