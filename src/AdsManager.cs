@@ -232,11 +232,11 @@ public class AdsManager : Singleton<AdsManager>
         AnalyticsHandler.Instance.AdWatched( result.ToString(), IsAdRewarded(_placementId), CurrentAdvertisingNetwork, _placementId.ToString(), AnalyticsHandler.AdSource.GigEnd);
     }
 
-    public int GetCarAdReward(Constants.AdPlacementTypes placementTypeType)
+    public int GetCarAdReward(Constants.AdPlacementTypes placementType)
     {
         int returnValue = 0;
 
-        switch (placementTypeType)
+        switch (placementType)
         {
             case Constants.AdPlacementTypes.Cash:
                 int allStars = GameDataHandler.Instance.GetAllOwnedStars();
@@ -255,7 +255,7 @@ public class AdsManager : Singleton<AdsManager>
                 // Impossible
                 break;
             default:
-                throw new System.ArgumentOutOfRangeException(nameof(placementTypeType), placementTypeType, null);
+                throw new System.ArgumentOutOfRangeException(nameof(placementType), placementType, null);
         }
 
         return returnValue;

@@ -420,10 +420,10 @@ public class AnalyticsHandler : Singleton<AnalyticsHandler>
         if (recordCommon == null) return; 
         
         // The record is named as "Artist - SongName" text, for example "A - B".
-        string s = recordCommon.Artist + " - " + recordCommon.SongName;
-        var dataParams = new Dictionary<string, object>(){{RecordKey, s}};
+        string recordName = recordCommon.Artist + " - " + recordCommon.SongName;
+        var dataParams = new Dictionary<string, object>(){{RecordKey, recordName}};
         AnalyticsEvent.Custom(RecordBoughtString, dataParams);
-        FirebaseAnalytics.LogEvent(RecordBoughtString, RecordKey, s);
+        FirebaseAnalytics.LogEvent(RecordBoughtString, RecordKey, recordName);
         
         FB.LogAppEvent ( 
             RecordBoughtString, 
@@ -436,10 +436,10 @@ public class AnalyticsHandler : Singleton<AnalyticsHandler>
     {
         if (recordCommon == null) return; 
 
-        string s = recordCommon.Artist + " - " + recordCommon.SongName;
-        var dataParams = new Dictionary<string, object>(){{RecordKey, s}};
+        string recordName = recordCommon.Artist + " - " + recordCommon.SongName;
+        var dataParams = new Dictionary<string, object>(){{RecordKey, recordName}};
         AnalyticsEvent.Custom(RecordRewardedString, dataParams);
-        FirebaseAnalytics.LogEvent(RecordRewardedString, RecordKey, s);
+        FirebaseAnalytics.LogEvent(RecordRewardedString, RecordKey, recordName);
         
         FB.LogAppEvent ( 
             RecordRewardedString, 
@@ -468,19 +468,19 @@ public class AnalyticsHandler : Singleton<AnalyticsHandler>
     {
         // The step name is "Chapter" plus the number plus the key: chapter 2 and key "Intro" give
         // "Chapter2Intro".
-        string s = "Chapter" + chapter + key;
-        AnalyticsEvent.TutorialStep(chapter, s);
+        string stepName = "Chapter" + chapter + key;
+        AnalyticsEvent.TutorialStep(chapter, stepName);
         
         FirebaseAnalytics.LogEvent(
             TutorialEventString,
-            new Parameter(TutorialSegmentKey, s)
+            new Parameter(TutorialSegmentKey, stepName)
         );    
         
         //No standard FB tutorial event value for segment/step so we map it to tutorial completion.
         FB.LogAppEvent ( 
             "fb_mobile_tutorial_completion", 
             null, 
-            new Dictionary<string, object>(){{TutorialSegmentKey, s}}
+            new Dictionary<string, object>(){{TutorialSegmentKey, stepName}}
         );
     }
     #endregion

@@ -34,7 +34,7 @@ public class ExampleWheelController : MonoBehaviour
         // The speed is angular velocity x divided by 100, sign flipped, then clamped to ±0.25. For
         // example, -10 rad/s gives 0.1, and -50 gives 0.5, clamped to 0.25. The Unity bool check
         // skips an unassigned or destroyed renderer.
-        if ((bool)motionVectorRenderer)
+        if (motionVectorRenderer)
             motionVectorRenderer.material.SetFloat(Uniforms._MotionAmount, Mathf.Clamp(speed, -.25f, .25f));
     }
 }

@@ -181,14 +181,14 @@ public class GigSmileysHandler : Singleton<GigSmileysHandler>
                 throw new System.ArgumentOutOfRangeException();
         }
 
-        StartCoroutine(FlickLayuot());
+        StartCoroutine(FlickLayout());
     }
 
     /// <summary>
     /// Enables layout components for one frame so hidden smileys are laid out, then disables them
     /// so later changes do not reflow.
     /// </summary>
-    private IEnumerator FlickLayuot()
+    private IEnumerator FlickLayout()
     {
         var sizeFitter = GetComponent<ContentSizeFitter>();
         var layoutGroup = GetComponent<LayoutGroup>();

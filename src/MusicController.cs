@@ -96,7 +96,7 @@ public class MusicController : Singleton<MusicController>
 
     private IEnumerator PlaySelectedCoroutine(Constants.UpgradeableRecord recordData, Constants.LeftRight rightOrLeft)
     {
-        List<AudioSource> sourcers = new List<AudioSource>();
+        List<AudioSource> audioSources = new List<AudioSource>();
         SimpleMusicPlayer[] musicPlayers;
         Constants.MainPlayer myPlayer;
         Constants.UpgradeableRecord vinylRecordData;
@@ -131,12 +131,12 @@ public class MusicController : Singleton<MusicController>
 
         for (int i = 0; i < musicPlayers.Length; i++)
         {
-            sourcers.Add(musicPlayers[i].GetComponent<AudioSource>());
+            audioSources.Add(musicPlayers[i].GetComponent<AudioSource>());
             // Player i loads song part i, so the record must have at least as many parts as there
             // are players in the prefab. Each source is paused so that nothing starts until the
             // loop below picks a part.
             musicPlayers[i].LoadSong(recordData.Record.Song[i], 0, true);
-            sourcers[i].Pause();
+            audioSources[i].Pause();
         }
 
         int index = 0;
@@ -148,7 +148,7 @@ public class MusicController : Singleton<MusicController>
         // game is not paused. index 0/1/2 means intro/main/outro.
         while (true)
         {
-            if (sourcers[index].isPlaying || Singleton<GameController>.Instance.GamePaused)
+            if (audioSources[index].isPlaying || Singleton<GameController>.Instance.GamePaused)
                 yield return null;
             else
             {
@@ -239,8 +239,8 @@ public class MusicController : Singleton<MusicController>
                 }
 
                 // Each part restarts from sample 0 on every loop.
-                sourcers[index].timeSamples = 0;
-                sourcers[index].Play();
+                audioSources[index].timeSamples = 0;
+                audioSources[index].Play();
                 // The song state is reported after a frame, once the newly started source is
                 // playing.
                 yield return new WaitForEndOfFrame();

@@ -17,8 +17,8 @@ public class RecordBagHandler : Singleton<RecordBagHandler>
     /// <summary>
     /// Bounds of the local z range that records in a closed bag are spread across.
     /// </summary>
-    private const float MaxY = 0.006f;
-    private const float MinY = -0.005f;
+    private const float MaxZ = 0.006f;
+    private const float MinZ = -0.005f;
 
     [SerializeField] private List<Transform> _flyInSpots = null;
 
@@ -33,9 +33,7 @@ public class RecordBagHandler : Singleton<RecordBagHandler>
 
     public void SpawnRecords()
     {
-        List<RecordCommonScriptableObject[]> tempRecordLists = RecordBagSetup.Instance.GetRecordBags();
-
-        SpawnSpecificRecords(tempRecordLists);
+        SpawnSpecificRecords(RecordBagSetup.Instance.GetRecordBags());
     }
 
     /// <summary>
@@ -93,7 +91,7 @@ public class RecordBagHandler : Singleton<RecordBagHandler>
     }
 
     /// <summary>
-    /// Spreads the bag's records evenly from MinY to MaxY along local z. With 4 records the step is
+    /// Spreads the bag's records evenly from MinZ to MaxZ along local z. With 4 records the step is
     /// (0.005 + 0.006) / 3 ≈ 0.00367.
     /// </summary>
     private void OrganizeRecords(int bagIndex)
@@ -109,11 +107,11 @@ public class RecordBagHandler : Singleton<RecordBagHandler>
             return;
         }
 
-        float znext = (Mathf.Abs(MinY) + Mathf.Abs(MaxY)) / (_recordsInBags[bagIndex].Count - 1);
+        float zStep = (Mathf.Abs(MinZ) + Mathf.Abs(MaxZ)) / (_recordsInBags[bagIndex].Count - 1);
 
-        for (int i = _recordsInBags[bagIndex].Count, j = 0; j < i; j++)
+        for (int recordCount = _recordsInBags[bagIndex].Count, j = 0; j < recordCount; j++)
         {
-            _recordsInBags[bagIndex][j].localPosition = new Vector3(0, 0, MinY + j * znext);
+            _recordsInBags[bagIndex][j].localPosition = new Vector3(0, 0, MinZ + j * zStep);
         }
     }
 
@@ -123,7 +121,7 @@ public class RecordBagHandler : Singleton<RecordBagHandler>
     public void ToggleRecordBag(int bagIndex)
     {
         // Are we opening the same bag?
-        if (_recordBagOpen == bagIndex)
+        if (_openBagIndex == bagIndex)
         {
             CloseRecordBag(bagIndex);
         }
@@ -138,7 +136,7 @@ public class RecordBagHandler : Singleton<RecordBagHandler>
     /// <summary>
     /// -1 means that no bag is open.
     /// </summary>
-    private int _recordBagOpen = -1;
+    private int _openBagIndex = -1;
     private ObjectFlasherScript[] _bagFlashers = new ObjectFlasherScript[0];
     private bool _bagsDisabled;
 
@@ -169,16 +167,16 @@ public class RecordBagHandler : Singleton<RecordBagHandler>
         AnalyticsHandler.Instance.RecordBagOpen();
 
         //close the other bag if it is open
-        if (_recordBagOpen >= 0)
+        if (_openBagIndex >= 0)
         {
-            CloseRecordBag(_recordBagOpen);
+            CloseRecordBag(_openBagIndex);
         }
 
-        _recordBagOpen = bagIndex;
+        _openBagIndex = bagIndex;
 
         recordBags[bagIndex].OpenBag(bagOpenAngle);
 
-        for (int i = _recordsInBags[bagIndex].Count, j = 0; j < i; j++)
+        for (int recordCount = _recordsInBags[bagIndex].Count, j = 0; j < recordCount; j++)
         {
             // Record j goes to _flyInSpots[j], so there must be at least as many fly-in spots as
             // records in a bag.
@@ -205,7 +203,7 @@ public class RecordBagHandler : Singleton<RecordBagHandler>
 
         // Cleared before the early returns can no longer stop it, so a later toggle on this bag
         // opens it again.
-        _recordBagOpen = -1;
+        _openBagIndex = -1;
 
         CollectBackToBag(bagIndex);
 
@@ -214,7 +212,7 @@ public class RecordBagHandler : Singleton<RecordBagHandler>
 
     private void CollectBackToBag(int bagIndex)
     {
-        for (int i = _recordsInBags[bagIndex].Count, j = 0; j < i; j++)
+        for (int recordCount = _recordsInBags[bagIndex].Count, j = 0; j < recordCount; j++)
         {
             RecordController recordController = _recordsInBags[bagIndex][j].GetComponent<RecordController>();
 

@@ -19,23 +19,23 @@ public class SmileysHandler : MonoBehaviour
             image.gameObject.SetActive(false);
         }
 
-        var max1 = Mathf.Clamp(max, 0, _smileys.Length);
+        var shownCount = Mathf.Clamp(max, 0, _smileys.Length);
 
-        for (int d = 0; d < max1; d++)
+        for (int i = 0; i < shownCount; i++)
         {
-            _smileys[d].gameObject.SetActive(true);
+            _smileys[i].gameObject.SetActive(true);
         }
 
-        var max2 = Mathf.Clamp(amount, 0, max1);
+        var fullCount = Mathf.Clamp(amount, 0, shownCount);
 
-        for (int f = 0; f < max2; f++)
+        for (int i = 0; i < fullCount; i++)
         {
-            _smileys[f].sprite = _fullSmiley;
+            _smileys[i].sprite = _fullSmiley;
         }
 
-        for (int g = max2; g < max1; g++)
+        for (int i = fullCount; i < shownCount; i++)
         {
-            _smileys[g].sprite = _emptySmiley;
+            _smileys[i].sprite = _emptySmiley;
         }
     }
 }

@@ -20,8 +20,6 @@ public class UIBagHandler : MonoBehaviour
     /// </summary>
     public void PopulateBag(RecordCommonScriptableObject[] recordCommonList, int bagIndex)
     {
-        var t = transform;
-
         // Old items are destroyed before repopulating so that repeated calls do not stack
         // duplicates.
         if (_itemsList.Count > 0)
@@ -39,7 +37,7 @@ public class UIBagHandler : MonoBehaviour
         
         for (var i = 0; i < _bagSize; i++)
         {
-            var recordObject = Instantiate(_itemPrefab, t);
+            var recordObject = Instantiate(_itemPrefab, transform);
             
             var item = recordObject.GetComponent<CollectionItemScript>();
             
