@@ -58,7 +58,7 @@ public class DancerController : Singleton<DancerController> {
 
 		GetSpawnpoints();
 
-		var gigInitials = GigInitials.Instance.GigSetup;
+		var gigSetup = GigInitials.Instance.GigSetup;
 
 		var spawnPoints = _dancerSpawnPoints;
 
@@ -69,7 +69,7 @@ public class DancerController : Singleton<DancerController> {
 
 		var allDancers = new List<Dancer>();
 
-		foreach (var dancersWithColors in gigInitials.DancersWithColors) {
+		foreach (var dancersWithColors in gigSetup.DancersWithColors) {
 			for (var i = 0; i < dancersWithColors.Amount; i++) {
 				if (spawnPointsQueue.Count <= 0)
 					break;
@@ -86,7 +86,7 @@ public class DancerController : Singleton<DancerController> {
 				var newDancerScript = newDancer.GetComponent<Dancer>();
 
 				var dancerModel = DancerModels[UnityEngine.Random.Range(0, DancerModels.Count)];
-				newDancerScript.SetupDancer(dancerColor, gigInitials.ClubSetup.DanceOMeterMaxValue, spawnPoint.position,
+				newDancerScript.SetupDancer(dancerColor, gigSetup.ClubSetup.DanceOMeterMaxValue, spawnPoint.position,
 				                            dancerModel.DancerObject, dancerModel.ColorTextures[(int) dancerColor]);
 				allDancers.Add(newDancerScript);
 			}
@@ -96,7 +96,7 @@ public class DancerController : Singleton<DancerController> {
 		// below or spawning throws.
 		var totalColors = Enum.GetNames(typeof(Constants.RecordAndDancerColors)).Length;
 
-		for (var i = 0; i < gigInitials.RandomDancers; i++) {
+		for (var i = 0; i < gigSetup.RandomDancers; i++) {
 			if (spawnPointsQueue.Count <= 0) {
 				Debug.LogWarning("Not enough spawnPoints!!!");
 				break;
@@ -114,7 +114,7 @@ public class DancerController : Singleton<DancerController> {
 			var newDancerScript = newDancer.GetComponent<Dancer>();
 
 			var dancerModel = DancerModels[UnityEngine.Random.Range(0, DancerModels.Count)];
-			newDancerScript.SetupDancer(dancerColor, gigInitials.ClubSetup.DanceOMeterMaxValue, spawnPoint.position,
+			newDancerScript.SetupDancer(dancerColor, gigSetup.ClubSetup.DanceOMeterMaxValue, spawnPoint.position,
 			                            dancerModel.DancerObject, dancerModel.ColorTextures[(int) dancerColor]);
 			allDancers.Add(newDancerScript);
 		}
@@ -162,27 +162,27 @@ public class DancerController : Singleton<DancerController> {
 
 		switch (recordData.Record.RecordRarity) {
 			case Constants.RecordRarity.Legendary:
-				var _legendaryRecord = (RecordLegendaryScriptableObject) recordData.Record;
-				dancersToAffect.AddRange(GetDancersToAffect(recordData, GetDancers(_legendaryRecord.RecordAndDancerColor)));
+				var legendaryRecord = (RecordLegendaryScriptableObject) recordData.Record;
+				dancersToAffect.AddRange(GetDancersToAffect(recordData, GetDancers(legendaryRecord.RecordAndDancerColor)));
 				dancersToAffect.AddRange(GetDancersToAffect(recordData,
-				                                            GetDancers(_legendaryRecord.SecondRecordAndDancerColor)));
+				                                            GetDancers(legendaryRecord.SecondRecordAndDancerColor)));
 				dancersToAffect.AddRange(GetDancersToAffect(recordData,
-				                                            GetDancers(_legendaryRecord.ThirdRecordAndDancerColor)));
+				                                            GetDancers(legendaryRecord.ThirdRecordAndDancerColor)));
 				dancersToAffect.AddRange(GetDancersToAffect(recordData,
-				                                            GetDancers(_legendaryRecord.FourthRecordAndDancerColor)));
+				                                            GetDancers(legendaryRecord.FourthRecordAndDancerColor)));
 				break;
 			case Constants.RecordRarity.Epic:
-				var _epicRecord = (RecordEpicScriptableObject) recordData.Record;
-				dancersToAffect.AddRange(GetDancersToAffect(recordData, GetDancers(_epicRecord.RecordAndDancerColor)));
+				var epicRecord = (RecordEpicScriptableObject) recordData.Record;
+				dancersToAffect.AddRange(GetDancersToAffect(recordData, GetDancers(epicRecord.RecordAndDancerColor)));
 				dancersToAffect.AddRange(GetDancersToAffect(recordData,
-				                                            GetDancers(_epicRecord.SecondRecordAndDancerColor)));
-				dancersToAffect.AddRange(GetDancersToAffect(recordData, GetDancers(_epicRecord.ThirdRecordAndDancerColor)));
+				                                            GetDancers(epicRecord.SecondRecordAndDancerColor)));
+				dancersToAffect.AddRange(GetDancersToAffect(recordData, GetDancers(epicRecord.ThirdRecordAndDancerColor)));
 				break;
 			case Constants.RecordRarity.Rare:
-				var _rareRecord = (RecordRareScriptableObject) recordData.Record;
-				dancersToAffect.AddRange(GetDancersToAffect(recordData, GetDancers(_rareRecord.RecordAndDancerColor)));
+				var rareRecord = (RecordRareScriptableObject) recordData.Record;
+				dancersToAffect.AddRange(GetDancersToAffect(recordData, GetDancers(rareRecord.RecordAndDancerColor)));
 				dancersToAffect.AddRange(GetDancersToAffect(recordData,
-				                                            GetDancers(_rareRecord.SecondRecordAndDancerColor)));
+				                                            GetDancers(rareRecord.SecondRecordAndDancerColor)));
 				break;
 			case Constants.RecordRarity.Common:
 				dancersToAffect.AddRange(GetDancersToAffect(recordData, GetDancers(recordData.Record.RecordAndDancerColor)));
@@ -232,8 +232,7 @@ public class DancerController : Singleton<DancerController> {
 	/// <summary>
 	/// Aims for half of the reach from dancing dancers and half from idle ones, then fills any
 	/// shortfall of one group from the other. Example: reach 6 with 1 dancing and 5 idle gives 1
-	/// dancing plus 3 idle, then the idle half's 2 left over... the dancing half's 2 left over come
-	/// from idle, 6 in all.
+	/// dancing plus 3 idle, then the dancing half's 2 left over come from idle, 6 in all.
 	/// </summary>
 	private List<Dancer> GetDancersToAffect(Constants.UpgradeableRecord recordData, List<Dancer> dancersToAffect) {
 		if (recordData == null)

@@ -87,8 +87,7 @@ public class DatabaseHandler : Singleton<DatabaseHandler>
         var keyValue = gigData.ClubId + "_" + gigData.GigId;
         if (!forceUpdate && _playerRankingsCache.ContainsKey(keyValue))
         {
-            var ranking = _playerRankingsCache[keyValue];
-            return ranking;
+            return _playerRankingsCache[keyValue];
         }
 
         await CheckToken();
@@ -125,9 +124,7 @@ public class DatabaseHandler : Singleton<DatabaseHandler>
         await www;
         if (!string.IsNullOrEmpty(www.error)) throw new Exception(www.error);
 
-        var jsonRivals = JsonUtility.FromJson<LeaderboardRivals>(www.text);
-
-        return jsonRivals;
+        return JsonUtility.FromJson<LeaderboardRivals>(www.text);
     }
 
     //Post Score:

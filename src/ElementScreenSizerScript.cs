@@ -6,9 +6,9 @@ public class ElementScreenSizerScript : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-		LayoutElement _layoutElement = GetComponent<LayoutElement>();
+		LayoutElement layoutElement = GetComponent<LayoutElement>();
 		// Sets the preferred width in screen pixels, so it fits only where the canvas is not
 		// scaled.
-		_layoutElement.preferredWidth = Screen.width;
+		layoutElement.preferredWidth = Screen.width;
 	}
 }

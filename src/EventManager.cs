@@ -76,10 +76,10 @@ public class EventManager : Singleton<EventManager>
         }
     }
 
-    public static void TriggerEvent(Events eventToListen)
+    public static void TriggerEvent(Events eventToTrigger)
     {
         UnityEvent thisEvent;
-        if (Instance._eventDictionary.TryGetValue(eventToListen, out thisEvent))
+        if (Instance._eventDictionary.TryGetValue(eventToTrigger, out thisEvent))
         {
             // Events with no entry are dropped; a trigger is not replayed for listeners added
             // later.

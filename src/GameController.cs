@@ -818,8 +818,7 @@ public class GameController : Singleton<GameController>
     private static int GetCashFromScore(int score)
     {
         // Integer division truncates, e.g. a score of 1,299 gives 12 cash.
-        var result = score / 100;
-        return result;
+        return score / 100;
     }
 
 
@@ -835,10 +834,10 @@ public class GameController : Singleton<GameController>
 
     private void RegisterKoreographyEvents()
     {
-        StartCoroutine(WaitForKorerapherInit());
+        StartCoroutine(WaitForKoreographerInit());
     }
 
-    private IEnumerator WaitForKorerapherInit()
+    private IEnumerator WaitForKoreographerInit()
     {
 
         while (Singleton<MusicController>.Instance == null)

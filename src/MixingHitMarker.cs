@@ -135,16 +135,16 @@ public class MixingHitMarker : MonoBehaviour
             }
         }
 
-        var audioPlayer = _sideToFollow == null ? Singleton<GameController>.Instance.GetNotDelayedMainPlayerSampleTime() : Singleton<MusicController>.Instance.GetNotDelayedPlayerSampleTime(_sideToFollow.Value);
+        var playerSampleTime = _sideToFollow == null ? Singleton<GameController>.Instance.GetNotDelayedMainPlayerSampleTime() : Singleton<MusicController>.Instance.GetNotDelayedPlayerSampleTime(_sideToFollow.Value);
         
         // Samples per line unit. For example, 44100 Hz at speed 2 gives 22050, so a marker 22050
         // samples early sits one unit above the hitting point.
-        var sampleRate = _myKoreography.SampleRate / _speedMultiplier;
+        var samplesPerLineUnit = _myKoreography.SampleRate / _speedMultiplier;
 
         var position = _hittingPointOnLine;
         // The marker reaches the hitting point when the delayed playback time equals SampleTime
         // plus one record length per part index.
-        position -= (audioPlayer - _delayInSamples - _markerValues.SampleTime - _recordSampleLength * _partMultiplier) / sampleRate;
+        position -= (playerSampleTime - _delayInSamples - _markerValues.SampleTime - _recordSampleLength * _partMultiplier) / samplesPerLineUnit;
 
         return position;
     }

@@ -85,8 +85,8 @@ public class StoreItem : MonoBehaviour
                 // The cash shown is the highest unlocked gig reward times GigsWorthOfCash. For
                 // example, a reward of 500 and 3 gigs shows 1500. It is worked out on each setup,
                 // so it grows as gigs unlock.
-                var price = GameDataHandler.Instance.GetHighestUnlockedGigReward() * ((StoreItemGemsToCashScriptableObject)_storeItemData).GigsWorthOfCash;
-                _infoText.text = price.ToString();
+                var cashAmount = GameDataHandler.Instance.GetHighestUnlockedGigReward() * ((StoreItemGemsToCashScriptableObject)_storeItemData).GigsWorthOfCash;
+                _infoText.text = cashAmount.ToString();
                 _infoText.fontSize = _fontSizeGemsToCash;
                 _infoText.color = _infoColorGemsToCash;
                 break;

@@ -120,7 +120,7 @@ public class VinylPlayerHandler : LeanSelectableBehaviour
     /// </summary>
     private void SetupAffectParticleColor(RecordCommonScriptableObject record)
     {
-        ParticleSystem.MainModule m = _affectParticleSystem.main;
+        ParticleSystem.MainModule mainModule = _affectParticleSystem.main;
      
         var gradient = new Gradient { mode = GradientMode.Fixed };
         var gradientAlphaKey = new GradientAlphaKey(1, 0);
@@ -178,12 +178,12 @@ public class VinylPlayerHandler : LeanSelectableBehaviour
         
         gradient.SetKeys(colorKeyArray, new [] { gradientAlphaKey });
         // MinMaxGradient is a struct copy, so it must be assigned back to take effect.
-        ParticleSystem.MinMaxGradient startColor = m.startColor;
+        ParticleSystem.MinMaxGradient startColor = mainModule.startColor;
         // RandomColor samples the Fixed gradient at a random time, so each key colour is picked
         // about equally often.
         startColor.mode = ParticleSystemGradientMode.RandomColor;
         startColor.gradient = gradient;
-        m.startColor = startColor;
+        mainModule.startColor = startColor;
     }
 
     public void DisableClick()
