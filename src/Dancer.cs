@@ -552,15 +552,15 @@ public class Dancer : MonoBehaviour
         var thisTransform = transform;
         var lookPos = _facingPoint - thisTransform.position;
         lookPos.y = 0;
-        var targetPos = Quaternion.LookRotation(lookPos);
+        var targetRotation = Quaternion.LookRotation(lookPos);
         const float rotationSpeed = 2f;
 
         // Slerp only closes part of the gap each frame; the loop ends once Unity's rotation
         // equality, which is approximate, treats the two as equal.
-        while (thisTransform.rotation != targetPos)
+        while (thisTransform.rotation != targetRotation)
         {
             thisTransform.rotation =
-                Quaternion.Slerp(thisTransform.rotation, targetPos, Time.deltaTime * rotationSpeed);
+                Quaternion.Slerp(thisTransform.rotation, targetRotation, Time.deltaTime * rotationSpeed);
             _meterRotateScript.LookAtCamera();
             yield return null;
         }

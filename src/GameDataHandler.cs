@@ -183,8 +183,8 @@ public class GameDataHandler : Singleton<GameDataHandler>
             nameChangesLeft = ES3.Load<int>(NameChangesLeftString);
         }
 
-        // Default graphic setting is 1 when nothing has been saved.
-        graphicSetting = ES3.Load<byte>(GraphicSettingKeyString, (byte)1);
+        // Default graphic setting is Low when nothing has been saved.
+        graphicSetting = ES3.Load<byte>(GraphicSettingKeyString, (byte)GraphicSettingsHandler.GraphicsSettingsStates.Low);
     }
 
     /// <summary>
@@ -349,8 +349,7 @@ public class GameDataHandler : Singleton<GameDataHandler>
                     continue;
                 }
                 // The first match wins, so entries are assumed unique per ClubId and GigId.
-                GigData xtemp = SaveExistingGig(i, gigData);
-                return xtemp;
+                return SaveExistingGig(i, gigData);
             }
         }
 
@@ -415,7 +414,7 @@ public class GameDataHandler : Singleton<GameDataHandler>
     {
         List<RecordCommonScriptableObject> list = new List<RecordCommonScriptableObject>();
         RecordCommonScriptableObject[] recordArray = Singleton<RecordBank>.Instance.GetRecords();
-        list.AddRange(recordArray.SelectMany(t => _playerData.RecordIDs, (t, iD) => new {t, iD}).Where(a => a.iD == a.t.RecordID).Select(a => a.t));
+        list.AddRange(recordArray.SelectMany(record => _playerData.RecordIDs, (record, ownedId) => new {record, ownedId}).Where(pair => pair.ownedId == pair.record.RecordID).Select(pair => pair.record));
         return list;
     }
 
@@ -725,17 +724,17 @@ public class GameDataHandler : Singleton<GameDataHandler>
                 tempRecords.AddRange(Enumerable.Repeat(record.RecordID, percentage));
             }
 
-            int x = tempRecords.Count;
+            int poolSize = tempRecords.Count;
             for (int i = 0; i < amountOfRecordsToDraw; i++)
             {
                 // Random.Range with ints excludes the upper bound, so the index stays within the
                 // pool.
-                _dailyRecordDeals.DailyRecordDeals.Add(tempRecords[UnityEngine.Random.Range(0, x)]);
+                _dailyRecordDeals.DailyRecordDeals.Add(tempRecords[UnityEngine.Random.Range(0, poolSize)]);
             }
 
             _dailyRecordDeals.FreebieRecords = new List<int>();
             // Freebies come only from common records and may also repeat.
-            List<RecordCommonScriptableObject> commonRecords = recordsToDrawFrom.Where(y => y.RecordRarity == Constants.RecordRarity.Common).ToList();
+            List<RecordCommonScriptableObject> commonRecords = recordsToDrawFrom.Where(record => record.RecordRarity == Constants.RecordRarity.Common).ToList();
             for (int i = 0; i < amountOfFreebiesToDraw; i++)
             {
                 _dailyRecordDeals.FreebieRecords.Add(commonRecords[UnityEngine.Random.Range(0, commonRecords.Count)].RecordID);

@@ -27,7 +27,7 @@ public class InfoWave : MonoBehaviour
 
 	public List<InfoBeatScript> ShowInfoFrom(int from, int times, Sprite[] sprite)
 	{
-		List<InfoBeatScript> wasDone = new List<InfoBeatScript>();
+		List<InfoBeatScript> shownBeats = new List<InfoBeatScript>();
 		
 		// Shows beats from index from up to from + times - 1; the range must lie inside the
 		// children array.
@@ -35,10 +35,10 @@ public class InfoWave : MonoBehaviour
 		{
 			InfoBeatScript beat = _infoBeats[i];
 			beat.Show(sprite);
-			wasDone.Add(beat);
+			shownBeats.Add(beat);
 		}
 
-		return wasDone;
+		return shownBeats;
 	}
 
 	void ShowIndicators()

@@ -12,12 +12,12 @@ public class NotificationScriptClub : NotificationScript
 			HideNotificationIcon();
 			return;
         }
-		List<GigSetupSciptableObject> club = Singleton<GigSetupHandler>.Instance.GetGigsByClubId(clubId);
+		List<GigSetupSciptableObject> clubGigs = Singleton<GigSetupHandler>.Instance.GetGigsByClubId(clubId);
 		int ownedStars = Singleton<GameDataHandler>.Instance.GetOwnedStarsForClubId(clubId);
 		List<GigSetupSciptableObject> availableGigs = new List<GigSetupSciptableObject>();
-		foreach(var gigSo in club)
+		foreach(var gigSo in clubGigs)
         {
-			// A gig counts as available once owned stars for this club reach its unlock
+			// A gig counts as available once owned stars for this clubGigs reach its unlock
 			// requirement.
 			if (gigSo.StarsToUnlock <= ownedStars)
 			{

@@ -50,13 +50,13 @@ public class PromoPackageMenu : SimpleMenu<PromoPackageMenu>
         _drawnGems = _promoPackageValues.Gems;
 
         var recordChoices = Singleton<RecordBank>.Instance.GetRecordsByRarity(Constants.RecordRarity.Common);
-        var recordsToChoseFrom = recordChoices.Count;
+        var recordChoiceCount = recordChoices.Count;
 
         for (var i = 0; i < _promoPackageValues.RecordsToDraw; i++)
         {
             // The upper bound is exclusive, so the index stays in range. The same record can be
             // drawn more than once.
-            var randomIndex = Random.Range(0, recordsToChoseFrom);
+            var randomIndex = Random.Range(0, recordChoiceCount);
             _drawnRecords.Add(recordChoices[randomIndex]);
         }
 

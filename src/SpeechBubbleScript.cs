@@ -28,17 +28,17 @@ public class SpeechBubbleScript : MonoBehaviour
     /// Each overload enables one extra part, either the label or the button, then delegates down to
     /// the base setup. ClearBubble hides these parts again.
     /// </summary>
-    public void SetupBubble(string content, Constants.LeftRight bubbleSide, Color bubbleColor, Color textColor, string buttonString, UnityAction buttonEvent, string labelString, int fontSize = 0)
+    public void SetupBubble(string content, Constants.LeftRight bubbleSide, Color bubbleColor, Color textColor, string buttonString, UnityAction buttonEvent, string labelString, int fontSizeDifferentiation = 0)
     {
         labelText.text = labelString;
         labelParent.SetActive(true);
         
-        // fontSize arrives below as fontSizeDifferentiation, an offset from defaultFontSize. For
-        // example, -8 gives 40 - 8 = 32, and 0 keeps the default.
-        SetupBubble(content, bubbleSide, bubbleColor, textColor, buttonString, buttonEvent, fontSize);
+        // fontSizeDifferentiation is an offset from defaultFontSize. For example, -8 gives 40 - 8 =
+        // 32, and 0 keeps the default.
+        SetupBubble(content, bubbleSide, bubbleColor, textColor, buttonString, buttonEvent, fontSizeDifferentiation);
     }
 
-    public void SetupBubble(string content, Constants.LeftRight bubbleSide, Color bubbleColor, Color textColor, string buttonString, UnityAction buttonEvent, int fontSize = 0)
+    public void SetupBubble(string content, Constants.LeftRight bubbleSide, Color bubbleColor, Color textColor, string buttonString, UnityAction buttonEvent, int fontSizeDifferentiation = 0)
     {
         // The action of an earlier setup of this bubble is taken off, so a click runs only this one.
         button.onClick.RemoveListener(_buttonEvent);
@@ -47,7 +47,7 @@ public class SpeechBubbleScript : MonoBehaviour
         buttonText.text = buttonString;
         button.gameObject.SetActive(true);
         
-        SetupBubble(content, bubbleSide, bubbleColor, textColor, fontSize);
+        SetupBubble(content, bubbleSide, bubbleColor, textColor, fontSizeDifferentiation);
     }
 
     public void SetupBubble(string content, Constants.LeftRight bubbleSide, Color bubbleColor, Color textColor, int fontSizeDifferentiation = 0)

@@ -66,30 +66,30 @@ public static class SupportClass
         }
     }
 
-    public static int FloorToTen(this int i)
+    public static int FloorToTen(this int value)
     {
         // This rounds toward negative infinity, so -5 becomes -10 and 47 becomes 40.
-        return (int) Math.Floor(i / 10.0) * 10;
+        return (int) Math.Floor(value / 10.0) * 10;
     }
 
-    public static int CeilingToTen(this int i)
+    public static int CeilingToTen(this int value)
     {
         // This rounds up: 41 becomes 50 and -5 becomes 0.
-        return (int) Math.Ceiling(i / 10.0) * 10;
+        return (int) Math.Ceiling(value / 10.0) * 10;
     }
     
-    public static Color32 Darken(this Color32 i, int percentage)
+    public static Color32 Darken(this Color32 color, int percentage)
     {
         // The percentage is clamped to 0..100. For example, 25 moves the colour a quarter of the
         // way to black.
         percentage = Mathf.Clamp(percentage, 0, 100);
-        return UnityEngine.Color.Lerp(i, UnityEngine.Color.black, percentage / 100f);
+        return UnityEngine.Color.Lerp(color, UnityEngine.Color.black, percentage / 100f);
     }
     
-    public static Color32 Lighten(this Color32 i, int percentage)
+    public static Color32 Lighten(this Color32 color, int percentage)
     {
         percentage = Mathf.Clamp(percentage, 0, 100);
-        return UnityEngine.Color.Lerp(i, UnityEngine.Color.white, percentage / 100f);
+        return UnityEngine.Color.Lerp(color, UnityEngine.Color.white, percentage / 100f);
     }
     
     /// <summary>

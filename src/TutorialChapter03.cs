@@ -171,11 +171,11 @@ public class TutorialChapter03 : TutorialChapter
                 Singleton<DialogHandler>.Instance.ShowTutorialText(tutorialIntroDialog, DialogHandler.SpeakingCharacters.Manager, Constants.LeftRight.Right);
                 break;
             case 10:
-                var latestRecordColor2 = Singleton<GameController>.Instance.LatestRecordOnDeck.Record.RecordAndDancerColor;
+                var placedRecordColor = Singleton<GameController>.Instance.LatestRecordOnDeck.Record.RecordAndDancerColor;
                 // For Yellow and Cyan the position stays at Vector2.zero, so the hand is drawn at
                 // the centre.
                 var position = Vector2.zero;
-                switch (latestRecordColor2)
+                switch (placedRecordColor)
                 {
                     case Constants.RecordAndDancerColors.Blue:
                         position = new Vector2(112, 353);
