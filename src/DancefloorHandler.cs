@@ -69,10 +69,10 @@ public class DancefloorHandler : Singleton<DancefloorHandler>
                     var groupDanceSpots = new List<DancingSpotClass>();
                     for (var dancerId = 0; dancerId < allDancers[i].Count; dancerId++)
                     {
-                        var p = 2 * Mathf.PI;
+                        var fullCircle = 2 * Mathf.PI;
                         // Spots are spaced evenly on a full circle; with 4 dancers the angles are
                         // 0, 90, 180 and 270 degrees. An empty group adds an empty spot list.
-                        var angle = dancerId * p / allDancers[i].Count;
+                        var angle = dancerId * fullCircle / allDancers[i].Count;
                         var xSin = Mathf.Sin(angle) * _dancerRadius;
                         var zCos = Mathf.Cos(angle) * _dancerRadius;
                         // Sin goes to x and Cos to z, so angle 0 puts the first spot at radius

@@ -40,7 +40,7 @@ public class GigSetupHandler : Singleton<GigSetupHandler>
     {
         _gigSetupToLoad = gigSetup;
         _difficultyLevelToLoad = difficultyLevel;
-        SceneLoader.Instance.LoadScene((int)sceneForTutorial);
+        SceneLoader.Instance.LoadScene(sceneForTutorial);
     }
 
 

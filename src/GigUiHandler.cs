@@ -63,13 +63,13 @@ public class GigUiHandler : Singleton<GigUiHandler>
 		_gigTimeText.color = Color.red;
 	}
 
-	public void ShowTimerAnnounce(string s)
+	public void ShowTimerAnnounce(string announcement)
 	{
 		// The hash is cached on first use and never recomputed.
 		if (_flyInHash == 0)
 			_flyInHash = Animator.StringToHash(FlyInString);
 
-		timerAnnounceText.text = s;
+		timerAnnounceText.text = announcement;
 		timerAnnounceAnimator.Play(_flyInHash, -1, 0);
 	}
 

@@ -122,7 +122,7 @@ public class MixingModeController : Singleton<MixingModeController> {
 	[SerializeField] private float tapSuccessLinePosition01;
 	[SerializeField] private float tapSuccessLinePosition02;
 	[SerializeField] private float tapSuccessLinePosition03;
-	private float _tapSuccessAnimEndPosX;
+	private float _tapSuccessAnimEndPosZ;
 	private Queue<Transform> _tapSuccessMaskPool = new Queue<Transform>();
 	[SerializeField] private float tapSuccessVisualsDuration = 2.0f;
 
@@ -148,7 +148,7 @@ public class MixingModeController : Singleton<MixingModeController> {
 		InitializeTapSuccessMaskPool();
 
 		Initialize();
-		InitializeLDifficulty();
+		InitializeDifficulty();
 	}
 
 	private void Initialize()
@@ -163,7 +163,7 @@ public class MixingModeController : Singleton<MixingModeController> {
 		_parentObject.SetActive(false);
 	}
 
-	private void InitializeLDifficulty() {
+	private void InitializeDifficulty() {
 		DifficultySetup[] primaryDifficultySetups, secondaryDifficultySetups;
 		
 		switch (Singleton<GigInitials>.Instance.DifficultyLevel) {
@@ -842,9 +842,7 @@ public class MixingModeController : Singleton<MixingModeController> {
 		markerTransform.localPosition = Vector3.zero;
 		markerTransform.localRotation = Quaternion.identity;
 		
-		var marker = markerTransform.GetComponent<MixingHitMarker>();
-
-		return marker;
+		return markerTransform.GetComponent<MixingHitMarker>();
 	}
 
 	private void ReturnMarkerToPool(MixingHitMarker marker) {
@@ -866,10 +864,9 @@ public class MixingModeController : Singleton<MixingModeController> {
 	/// size.
 	/// </summary>
 	private MixingHitMarker RequestMarker() {
-		MixingHitMarker actingMarker = _markerPool.Count > 0
+		return _markerPool.Count > 0
 			? _markerPool.Dequeue()
 			: CreateMarker();
-		return actingMarker;
 	}
 
 	private void InitializeSuccessHitPool() {
@@ -944,7 +941,7 @@ public class MixingModeController : Singleton<MixingModeController> {
 		}
 
 		// The line sprite's height becomes the end point of the success animation.
-		_tapSuccessAnimEndPosX = _line01.GetComponent<SpriteRenderer>().size.y;
+		_tapSuccessAnimEndPosZ = _line01.GetComponent<SpriteRenderer>().size.y;
 	}
 
 	private void SetupLineColors() {
@@ -981,7 +978,7 @@ public class MixingModeController : Singleton<MixingModeController> {
 	}
 
 	private IEnumerator PlayTapSuccessVisuals(Transform maskTransform) {
-		var tapHittingAnim = maskTransform.DOMoveZ(_tapSuccessAnimEndPosX, tapSuccessVisualsDuration);
+		var tapHittingAnim = maskTransform.DOMoveZ(_tapSuccessAnimEndPosZ, tapSuccessVisualsDuration);
 
 		while (tapHittingAnim.IsPlaying()) {
 			yield return null;

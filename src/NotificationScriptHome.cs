@@ -4,11 +4,11 @@ public class NotificationScriptHome : NotificationScript
 {
 	protected override void CheckNotification()
 	{
-		int claimableRecords = Singleton<UpgradeHandler>.Instance.GetAmountOfUpgradeableRecords();
+		int upgradeableRecords = Singleton<UpgradeHandler>.Instance.GetAmountOfUpgradeableRecords();
 		// Shows how many records can be upgraded; zero hides the badge.
-		if (claimableRecords > 0)
+		if (upgradeableRecords > 0)
 		{
-			ShowNotificationIcon(claimableRecords.ToString());
+			ShowNotificationIcon(upgradeableRecords.ToString());
 		}
 		else
 		{

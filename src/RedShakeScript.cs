@@ -75,7 +75,7 @@ public class RedShakeScript : MonoBehaviour
         if (_animating)
             return;
 
-        StartCoroutine(RedShadeUntilStoppedEnumerator());
+        StartCoroutine(RedShakeUntilStoppedEnumerator());
     }
 
     public void StopRedShake()
@@ -83,7 +83,7 @@ public class RedShakeScript : MonoBehaviour
         _animating = false;
     }
 
-    private IEnumerator RedShadeUntilStoppedEnumerator()
+    private IEnumerator RedShakeUntilStoppedEnumerator()
     {
         _animating = true;
 

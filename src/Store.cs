@@ -148,10 +148,10 @@ public class Store : Singleton<Store>
         }
 
         // Get the todays deals from the last game data to see if it's today's deals
-        DailyRecordDealsData recordsToU = Singleton<GameDataHandler>.Instance.GetDailyRecordDeals(amountOfTodaysDeals, allRecordsData, _amountOfFreebies, restock);
+        DailyRecordDealsData todaysDeals = Singleton<GameDataHandler>.Instance.GetDailyRecordDeals(amountOfTodaysDeals, allRecordsData, _amountOfFreebies, restock);
         
         // Get the deals from today deals id
-        foreach (var recordDealId in recordsToU.DailyRecordDeals)
+        foreach (var recordDealId in todaysDeals.DailyRecordDeals)
         {
             // Each deal id adds one stock, so an id listed twice gives two stock. An id with no
             // matching record throws here.
@@ -199,18 +199,18 @@ public class Store : Singleton<Store>
         foreach ( RecordCommonScriptableObject record in freebieRecords )
         {
             // A runtime data object, so the freebie settings do not alter the shared record asset.
-            var freebieSCold = ScriptableObject.CreateInstance<StoreItemRecordScriptableObject>();
+            var freebieItemData = ScriptableObject.CreateInstance<StoreItemRecordScriptableObject>();
 
-            freebieSCold.RecordData = record;
-            freebieSCold.CurrencyType = Constants.CurrencyTypes.VideoAd;
-            freebieSCold.StoreItemType = Constants.StoreItemTypes.Freebie;
+            freebieItemData.RecordData = record;
+            freebieItemData.CurrencyType = Constants.CurrencyTypes.VideoAd;
+            freebieItemData.StoreItemType = Constants.StoreItemTypes.Freebie;
 
             var itemObject = Instantiate(_storeItemPrefab, _recordsScrollRect.content);
             itemObject.transform.SetSiblingIndex(0);
             var itemScript = itemObject.GetComponent<StoreItem>();
             _freebieStoreItems.Add(itemScript);
 
-            itemScript.SetupStoreItem(freebieSCold);
+            itemScript.SetupStoreItem(freebieItemData);
         }
     }
 
@@ -481,9 +481,9 @@ public class Store : Singleton<Store>
         // only.
         DateTime TargetTime = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, 23, 59, 0);
 
-        TimeSpan testzeit = TargetTime - DateTime.Now;
+        TimeSpan timeUntilNewStock = TargetTime - DateTime.Now;
 
-        _headerText.text = "New stock in: " + SupportClass.GetTimeHoursMinutesAsString(testzeit);
+        _headerText.text = "New stock in: " + SupportClass.GetTimeHoursMinutesAsString(timeUntilNewStock);
     }
 
     public void OnClickRestockButton()

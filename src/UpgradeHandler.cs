@@ -63,14 +63,14 @@ public class UpgradeHandler : Singleton<UpgradeHandler>
         }
         
         // This change is written to the save data through SaveUpgrade.
-        var copyUpgradeData = recordToUpgrade.UpgradeData;
+        var upgradeData = recordToUpgrade.UpgradeData;
         
-        copyUpgradeData.Level++;
+        upgradeData.Level++;
         
         // For example, 5 owned copies with 3 required at level 0 become level 1 with 2 copies.
-        copyUpgradeData.OwnedCopies -= requiredCopiesToUp;
+        upgradeData.OwnedCopies -= requiredCopiesToUp;
         
-        Singleton<GameDataHandler>.Instance.SaveUpgrade(copyUpgradeData);
+        Singleton<GameDataHandler>.Instance.SaveUpgrade(upgradeData);
         
         return true;
     }
