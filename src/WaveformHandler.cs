@@ -135,8 +135,8 @@ public class WaveformHandler : Singleton<WaveformHandler>
                     }
                     
                     _rightIntroStartedTimes++;
-                    float x = WavePosMultiplierRight * _waveWidth + (_waveWidth * (_rightWavePosPercentage + _percetageTreshhold));
-                    _rightWaveRectTransform.anchoredPosition = new Vector2(-x + _delayAdjustment, 0f);
+                    float rightX = WavePosMultiplierRight * _waveWidth + (_waveWidth * (_rightWavePosPercentage + _percetageTreshhold));
+                    _rightWaveRectTransform.anchoredPosition = new Vector2(-rightX + _delayAdjustment, 0f);
                     break;
 
                 case Constants.LeftRight.Left:
@@ -158,8 +158,8 @@ public class WaveformHandler : Singleton<WaveformHandler>
                     }
                     
                     _leftIntroStartedTimes++;
-                    float x2 = WavePosMultiplierLeft * _waveWidth + (_waveWidth * (_leftWavePosPercentage + _percetageTreshhold));
-                    _leftWaveRectTransform.anchoredPosition = new Vector2(-x2 + _delayAdjustment, 0f);
+                    float leftX = WavePosMultiplierLeft * _waveWidth + (_waveWidth * (_leftWavePosPercentage + _percetageTreshhold));
+                    _leftWaveRectTransform.anchoredPosition = new Vector2(-leftX + _delayAdjustment, 0f);
                     break;
 
             default:
@@ -180,16 +180,16 @@ public class WaveformHandler : Singleton<WaveformHandler>
                 // This uses the same one-width handover as a repeated intro, so x stays put while
                 // the multiplier steps up.
                 _rightWavePosPercentage = -1f + _rightWavePosPercentage;
-                float x = WavePosMultiplierRight * _waveWidth + (_waveWidth * (_rightWavePosPercentage + _percetageTreshhold));
-                _rightWaveRectTransform.anchoredPosition = new Vector2(-x + _delayAdjustment, 0f);
+                float rightX = WavePosMultiplierRight * _waveWidth + (_waveWidth * (_rightWavePosPercentage + _percetageTreshhold));
+                _rightWaveRectTransform.anchoredPosition = new Vector2(-rightX + _delayAdjustment, 0f);
                 break;
 
             case Constants.LeftRight.Left:
                 WavePosMultiplierLeft = 1f;
                 _leftIntroStartedTimes = 0;
                 _leftWavePosPercentage = -1f + _leftWavePosPercentage;
-                float x2 = WavePosMultiplierLeft * _waveWidth + (_waveWidth * (_leftWavePosPercentage + _percetageTreshhold));
-                _leftWaveRectTransform.anchoredPosition = new Vector2(-x2 + _delayAdjustment, 0f);
+                float leftX = WavePosMultiplierLeft * _waveWidth + (_waveWidth * (_leftWavePosPercentage + _percetageTreshhold));
+                _leftWaveRectTransform.anchoredPosition = new Vector2(-leftX + _delayAdjustment, 0f);
                 break;
 
             default:
@@ -208,15 +208,15 @@ public class WaveformHandler : Singleton<WaveformHandler>
                 // keeps x continuous. Otherwise it stays at 1.
                 WavePosMultiplierRight = GameController.Instance.PlayersSynced ? 2 : 1;
                 _rightWavePosPercentage = -1f + _rightWavePosPercentage;
-                float x = WavePosMultiplierRight * _waveWidth + (_waveWidth * (_rightWavePosPercentage + _percetageTreshhold));
-                _rightWaveRectTransform.anchoredPosition = new Vector2(-x + _delayAdjustment, 0f);
+                float rightX = WavePosMultiplierRight * _waveWidth + (_waveWidth * (_rightWavePosPercentage + _percetageTreshhold));
+                _rightWaveRectTransform.anchoredPosition = new Vector2(-rightX + _delayAdjustment, 0f);
                 break;
 
             case Constants.LeftRight.Left:
                 WavePosMultiplierLeft = GameController.Instance.PlayersSynced ? 2 : 1;
                 _leftWavePosPercentage = -1f + _leftWavePosPercentage;
-                float x2 = WavePosMultiplierLeft * _waveWidth + (_waveWidth * (_leftWavePosPercentage + _percetageTreshhold));
-                _leftWaveRectTransform.anchoredPosition = new Vector2(-x2 + _delayAdjustment, 0f);
+                float leftX = WavePosMultiplierLeft * _waveWidth + (_waveWidth * (_leftWavePosPercentage + _percetageTreshhold));
+                _leftWaveRectTransform.anchoredPosition = new Vector2(-leftX + _delayAdjustment, 0f);
                 break;
 
             default:
@@ -281,8 +281,8 @@ public class WaveformHandler : Singleton<WaveformHandler>
             if (Mathf.Abs(_leftWavePosPercentage - _leftTempPercentage) > 0)
             {
                 _leftTempPercentage = _leftWavePosPercentage;
-                float x2 = WavePosMultiplierLeft * _waveWidth + (_waveWidth * (_leftWavePosPercentage + _percetageTreshhold));
-                _leftWaveRectTransform.anchoredPosition = new Vector2(-x2 + _delayAdjustment, 0f);
+                float leftX = WavePosMultiplierLeft * _waveWidth + (_waveWidth * (_leftWavePosPercentage + _percetageTreshhold));
+                _leftWaveRectTransform.anchoredPosition = new Vector2(-leftX + _delayAdjustment, 0f);
             }
         }
 
@@ -294,8 +294,8 @@ public class WaveformHandler : Singleton<WaveformHandler>
             if (Mathf.Abs(_rightWavePosPercentage - _rightTempPercentage) > 0)
             {
                 _rightTempPercentage = _rightWavePosPercentage;
-                float x = WavePosMultiplierRight * _waveWidth + (_waveWidth * (_rightWavePosPercentage + _percetageTreshhold));
-                _rightWaveRectTransform.anchoredPosition = new Vector2(-x + _delayAdjustment, 0f);
+                float rightX = WavePosMultiplierRight * _waveWidth + (_waveWidth * (_rightWavePosPercentage + _percetageTreshhold));
+                _rightWaveRectTransform.anchoredPosition = new Vector2(-rightX + _delayAdjustment, 0f);
             }
         }
     }
