@@ -17,7 +17,7 @@ public class NotificationScriptClub : NotificationScript
 		List<GigSetupSciptableObject> availableGigs = new List<GigSetupSciptableObject>();
 		foreach(var gigSo in clubGigs)
         {
-			// A gig counts as available once owned stars for this clubGigs reach its unlock
+			// A gig counts as available once owned stars for this club reach its unlock
 			// requirement.
 			if (gigSo.StarsToUnlock <= ownedStars)
 			{
